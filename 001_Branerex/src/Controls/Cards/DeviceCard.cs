@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+using Branerex.Core.Models;
+
+namespace Branerex.Controls.Cards
+{
+    /// <summary>
+    /// No members of its own; content and template supply everything shown.
+    /// </summary>
+    public class DeviceCard : ContentControl
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Model.Data
+{
+	internal class PermissionData
+	{
+		public bool Eligible { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Branerex.Model.Data
+{
+	internal class SignupData
+	{
+		public string Email { get; set; } = string.Empty;
+		public string Password { get; set; } = string.Empty;
+		public string Coupon { get; set; } = string.Empty;
+	}
+}

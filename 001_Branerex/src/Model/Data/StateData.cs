@@ -1,0 +1,7 @@
+namespace Branerex.Model.Data
+{
+	internal class StateData
+	{
+		public bool Active { get; set; }
+	}
+}

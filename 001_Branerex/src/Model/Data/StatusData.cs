@@ -1,0 +1,7 @@
+namespace Branerex.Model.Data
+{
+	internal class StatusData
+	{
+		public bool Enabled { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Branerex.Model.Events
+{
+	internal class AuthorizationChangedEventArgs : EventArgs
+	{
+		public bool Authorized { get; set; }
+	}
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Management;
+
+using Branerex.Exceptions;
+
+using Microsoft.DotNet.PlatformAbstractions;
+
+namespace Branerex.Model.Platforms
+{
+  internal class Platform : IPlatform
+  {
+    /// <summary>
+    /// A single searcher is shared by both lookups, and each call queries WMI again.
+    /// </summary>
+    private static readonly ManagementObjectSearcher _searcher =
+      new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
+
+    public string Name => "windows";
+
+    public string Manufacturer => GetManufacturer();
+
+    public string Model => GetModel();
+
+    public string Os => RuntimeEnvironment.OperatingSystem.ToLower();
+
+    public string OsVersion => RuntimeEnvironment.OperatingSystemVersion;
+
+    /// <summary>
+    /// This is the engine's device identifier, sent as the x-uid header.
+    /// </summary>
+    public string Uid => hgwin.Handler.Id;
+
+    private static string GetManufacturer()
+    {
+      var result = String.Empty;
+
+      try
+      {
+        // Only the first product entry is used. Any WMI failure or missing property yields an
+        // empty string, so platform info never blocks a request.
+        foreach (ManagementObject managementObject in _searcher.Get())
+        {
+          result = managementObject["Vendor"].ToString();
+          break;
+        }
+      }
+      catch
+      {
+        // ignored
+      }
+
+      return result;
+    }
+
+    private static string GetModel()
+    {
+      var result = String.Empty;
+
+      try
+      {
+        foreach (ManagementObject managementObject in _searcher.Get())
+        {
+          result = managementObject["Version"].ToString();
+          break;
+        }
+      }
+      catch
+      {
+        // ignored
+      }
+
+      return result;
+    }
+  }
+}

@@ -1,0 +1,62 @@
+using System.Configuration;
+using System.IO;
+using System.Xml;
+
+namespace Branerex.Common.Configuration
+{
+    public class ConfigurationSettingsBase : ApplicationSettingsBase
+    {
+        protected ConfigurationSettingsBase()
+        {
+            try
+            {
+                // No user config file means a first run or a new version, so settings are carried
+                // over from a previous version.
+                var configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
+                if (!configuration.HasFile)
+                {
+                    Upgrade();
+                }
+            }
+            catch (ConfigurationErrorsException ex)
+            {
+                // A corrupt XML file is deleted so the next load starts from defaults; other
+                // configuration errors are swallowed.
+                if (ex.InnerException is XmlException)
+                {
+                    if (!string.IsNullOrEmpty(ex.Filename) && File.Exists(ex.Filename))
+                    {
+                        File.Delete(ex.Filename);
+                    }
+                }
+            }
+            finally
+            {
+                // Saving in finally writes a fresh file even after a failure.
+                Save();
+            }
+        }
+
+        public sealed override void Save()
+        {
+            base.Save();
+        }
+        public sealed override void Upgrade()
+        {
+            base.Upgrade();
+        }
+        public override object this[string propertyName]
+        {
+            get
+            {
+                return base[propertyName];
+            }
+            // Every assignment saves at once, so each property write costs a disk write.
+            set
+            {
+                base[propertyName] = value;
+                Save();
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Branerex.Common.WebView2
+{
+    public enum WebViewMode
+    {
+        /// <summary>
+        /// Default is first, so it is the enum's zero value.
+        /// </summary>
+        Default,
+        WebView2,
+        Legacy
+    }
+}

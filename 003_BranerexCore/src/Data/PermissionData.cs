@@ -1,0 +1,7 @@
+namespace Branerex.Core.Data
+{
+    public class PermissionData
+    {
+        public bool Eligible { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Core.Data
+{
+    public class StateData
+    {
+        public bool Active { get; set; }
+    }
+}

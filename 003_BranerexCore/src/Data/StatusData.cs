@@ -1,0 +1,7 @@
+namespace Branerex.Core.Data
+{
+    public class StatusData
+    {
+        public bool Enabled { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Branerex.Core.Messages
+{
+    public class AuthMessage
+    {
+        public bool Authorized { get; set; }
+        public bool External { get; set; }
+    }
+}

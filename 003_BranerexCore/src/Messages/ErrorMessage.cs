@@ -1,0 +1,9 @@
+using System;
+
+namespace Branerex.Core.Messages
+{
+    public class ErrorMessage
+    {
+        public Exception? Error { get; set; }
+    }
+}

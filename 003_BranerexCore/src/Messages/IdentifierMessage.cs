@@ -1,0 +1,7 @@
+namespace Branerex.Core.Messages
+{
+    public class IdentifierMessage
+    {
+        public bool Generated { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Core.Messages
+{
+    public class TermsMessage
+    {
+        public bool Accepted { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Core.Providers.Net.Requests
+{
+    public class PatchVidSettingsDTO
+    {
+        public bool streaming_enabled;
+    }
+}

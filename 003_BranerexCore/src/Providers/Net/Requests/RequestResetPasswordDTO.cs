@@ -1,0 +1,7 @@
+namespace Branerex.Core.Providers.Net.Requests
+{
+    public class RequestResetPasswordDTO
+    {
+        public string email;
+    }
+}
