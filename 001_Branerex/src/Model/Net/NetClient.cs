@@ -17,8 +17,8 @@ using HttpMethod = System.Net.Http.HttpMethod;
 namespace Branerex.Model.Net
 {
   /// <summary>
-  /// All requests go to a fixed base address. Every non-2xx response is turned into an exception
-  /// before its body is decoded as a result.
+  /// All requests go to one base address: the ApiUri setting of the program's .config, else the
+  /// constant. Every non-2xx response is turned into an exception before its body is decoded.
   /// </summary>
   internal class NetClient : INetClient
   {
@@ -30,7 +30,7 @@ namespace Branerex.Model.Net
     public NetClient(HttpClient client, IJsonSerializer serializer)
     {
       _client = client;
-      _client.BaseAddress = new Uri(_apiUri);
+      _client.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["ApiUri"] ?? _apiUri);
       // A long timeout; cancellation through the token still ends a request sooner.
       _client.Timeout = TimeSpan.FromMinutes(3);
       _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));

@@ -10,9 +10,10 @@ namespace Branerex.Model.Platforms
   internal class Platform : IPlatform
   {
     /// <summary>
-    /// A single searcher is shared by both lookups, and each call queries WMI again.
+    /// Each lookup creates its searcher inside its try block, where a missing WMI (as on Mono)
+    /// yields an empty string, and each call queries WMI again.
     /// </summary>
-    private static readonly ManagementObjectSearcher _searcher =
+    private static ManagementObjectSearcher CreateSearcher() =>
       new ManagementObjectSearcher(@"root\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
 
     public string Name => "windows";
@@ -38,7 +39,7 @@ namespace Branerex.Model.Platforms
       {
         // Only the first product entry is used. Any WMI failure or missing property yields an
         // empty string, so platform info never blocks a request.
-        foreach (ManagementObject managementObject in _searcher.Get())
+        foreach (ManagementObject managementObject in CreateSearcher().Get())
         {
           result = managementObject["Vendor"].ToString();
           break;
@@ -58,7 +59,7 @@ namespace Branerex.Model.Platforms
 
       try
       {
-        foreach (ManagementObject managementObject in _searcher.Get())
+        foreach (ManagementObject managementObject in CreateSearcher().Get())
         {
           result = managementObject["Version"].ToString();
           break;
