@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace Branerex.Core
 {
-    [ExcludeFromCodeCoverage]
     public interface IUriEnricher
     {
         /// <summary>

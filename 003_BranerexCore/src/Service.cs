@@ -424,11 +424,12 @@ namespace Branerex.Core
         private async Task HandleErrorAsync(Exception exception, CancellationToken cancellationToken)
         {
             // An expired session is cleared locally. External = true marks a logout the user did
-            // not request, unlike LogOutAsync.
+            // not request, unlike LogOutAsync; as there, the refresh timer starts again.
             if (exception is ExpiredException)
             {
                 await ClearAsync(cancellationToken).ConfigureAwait(false);
                 _auth.Publish(new AuthMessage { Authorized = false, External = true });
+                _refreshTimer.Start();
             }
             else if (exception is MaintenanceException)
             {

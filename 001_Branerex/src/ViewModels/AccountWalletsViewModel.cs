@@ -139,8 +139,8 @@ namespace Branerex.ViewModels
 
         public async void Receive(UserInfoMessage message)
         {
-            // Earning null maps to None, true to Branerex, and false to Sydevik.
-            WalletStatus wallet = (message.Earning == null) ? WalletStatus.None : (message.Earning.Value) ? WalletStatus.Branerex : WalletStatus.Sydevik;
+            // Earning null maps to Unknown, true to Branerex, and false to Sydevik.
+            WalletStatus wallet = (message.Earning == null) ? WalletStatus.Unknown : (message.Earning.Value) ? WalletStatus.Branerex : WalletStatus.Sydevik;
             // Compares against the previous Wallet, so it must run before Wallet is assigned
             // below.
             if (ShouldSelectWallet(message, wallet))
@@ -157,8 +157,8 @@ namespace Branerex.ViewModels
         }
 
         /// <summary>
-        /// Publishes only on a change to a known wallet. None to Sydevik gives true, Sydevik to
-        /// Sydevik gives false, and Branerex to None gives false.
+        /// Publishes only on a change to a known wallet. Unknown to Sydevik gives true, Sydevik to
+        /// Sydevik gives false, and Branerex to Unknown gives false.
         /// </summary>
         private bool ShouldSelectWallet(UserInfoMessage message, WalletStatus wallet)
         {

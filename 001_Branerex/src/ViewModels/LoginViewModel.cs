@@ -246,9 +246,9 @@ public class LoginViewModel : PropertyChangedBase, IDisposable, ISubscriber<Feat
         ValidateEmail(email);
         ValidatePassword(password);
 
-        // The service is called only when both validators return OK. Otherwise the field errors
+        // The service is called only when both validators return None. Otherwise the field errors
         // stay set and nothing is sent.
-        if (EmailError == EmailError.OK && PasswordError == PasswordError.OK)
+        if (EmailError == EmailError.None && PasswordError == PasswordError.None)
         {
             await LoginAsync(() => _service.LogInAsync(email, password, cancellationToken)).ConfigureAwait(false);
         }

@@ -98,12 +98,9 @@ namespace Branerex.ViewModels
                 this.CanAccept = true;
             }
 
-            // Update messages do not replace the stored version and vid. Until a non-update
-            // message arrives, both are null.
-            if (!message.Update)
-            {
-                await this.DisplayAsync(message, CancellationToken.None).ConfigureAwait(false);
-            }
+            // The version and vid of the terms shown are the ones Accept sends, for updated
+            // terms too.
+            await this.DisplayAsync(message, CancellationToken.None).ConfigureAwait(false);
         }
 
         public bool CanAccept

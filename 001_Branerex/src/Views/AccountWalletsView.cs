@@ -8,6 +8,7 @@ namespace Branerex.Views {
             // configured before this view is built.
             Caliburn.Micro.EventAggregatorExtensions.SubscribeOnUIThread(Caliburn.Micro.IoC.Get<Caliburn.Micro.IEventAggregator>(), this);
             this._viewModel = Caliburn.Micro.ViewModelLocator.LocateForView(this) as Branerex.ViewModels.AccountWalletsViewModel;
+            this.DataContext = this._viewModel;
         }
 
         public System.Threading.Tasks.Task HandleAsync(Branerex.Events.UI.DisplayWallet message, System.Threading.CancellationToken cancellationToken) {

@@ -11,6 +11,7 @@ namespace Branerex.Views {
             // Handlers run on the UI thread, so they can switch tabs and touch controls directly.
             Caliburn.Micro.EventAggregatorExtensions.SubscribeOnUIThread(aggregator, this);
             this._viewModel = Caliburn.Micro.ViewModelLocator.LocateForView(this) as Branerex.ViewModels.ChangePasswordViewModel;
+            this.DataContext = this._viewModel;
         }
 
         public async System.Threading.Tasks.Task HandleAsync(Branerex.Events.UI.DisplayChangePassword message, System.Threading.CancellationToken cancellationToken) {
@@ -52,6 +53,14 @@ namespace Branerex.Views {
         private void HandleNewPasswordFocusLost(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e) {
             string password = ((System.Windows.Controls.PasswordBox)sender).Password;
             this._viewModel.ValidateNewPassword(password);
+        }
+
+        /// <summary>
+        /// Submits both typed passwords; the last attempt's error goes first.
+        /// </summary>
+        private void HandleChangePasswordClick(object sender, System.Windows.RoutedEventArgs e) {
+            this.ChangePasswordError.Clear();
+            this._viewModel.ChangePassword(this.CurrentPasswordInput.Password, this.NewPasswordInput.Password, this.Cancellation);
         }
 
         /// <summary>

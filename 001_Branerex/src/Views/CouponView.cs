@@ -7,6 +7,7 @@ namespace Branerex.Views {
         public CouponView() {
             this.InitializeComponent();
             this._viewModel = Caliburn.Micro.ViewModelLocator.LocateForView(this) as Branerex.ViewModels.CouponViewModel;
+            this.DataContext = this._viewModel;
         }
 
         public string Text {

@@ -44,6 +44,7 @@ namespace Branerex.Views {
             // Handlers run on the UI thread, which RaiseEvent in HandleAsync needs.
             Caliburn.Micro.IoC.Get<IEventAggregator>().SubscribeOnUIThread(this);
             _viewModel = ViewModelLocator.LocateForView(this) as ForgotViewModel;
+            DataContext = _viewModel;
         }
 
         /// <summary>
@@ -57,6 +58,15 @@ namespace Branerex.Views {
         public Task HandleAsync(DisplayForgotCompleted message, CancellationToken cancellationToken) {
             RaiseEvent(new OperationCompletedEventArgs(message.Succeeded, ForgotCompletedEvent));
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Asks for the reset of the entered e-mail's password; the last attempt's error goes
+        /// first.
+        /// </summary>
+        private void HandleResetClick(object sender, RoutedEventArgs e) {
+            ResetError.Clear();
+            _viewModel.Reset(Email, Cancellation);
         }
 
         private void HandleLostEmailFocus(object sender, KeyboardFocusChangedEventArgs e) {

@@ -50,6 +50,7 @@ namespace Branerex.Views {
             InitializeComponent();
             IoC.Get<IEventAggregator>().SubscribeOnUIThread(this);
             _viewModel = ViewModelLocator.LocateForView(this) as LoginViewModel;
+            DataContext = _viewModel;
         }
 
         /// <summary>
@@ -129,6 +130,14 @@ namespace Branerex.Views {
                 return new FacebookEdgeDialog(_runtime, cancellationToken);
             }
             return new FacebookExplorerDialog(cancellationToken);
+        }
+
+        /// <summary>
+        /// Submits the e-mail and the typed password; the last attempt's error goes first.
+        /// </summary>
+        private void HandleLoginClick(object sender, RoutedEventArgs e) {
+            LoginError.Clear();
+            _viewModel.Login(Email, PasswordInput.Password, Cancellation);
         }
 
         private void HandleLostEmailFocus(object sender, KeyboardFocusChangedEventArgs e) {

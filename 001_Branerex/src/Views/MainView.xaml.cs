@@ -52,7 +52,7 @@ namespace Branerex.Views
             string title = "Branerex is active in the background";
             string message = "Check if the app is in sharing mode in your menu bar.";
 
-            Tray.ShowBalloonTip(title, message, icon, largeIcon: true);
+            Tray.ShowNotification(title, message, customIconHandle: icon.Handle, largeIcon: true);
         }
 
         protected override void OnInitialized(EventArgs e)

@@ -1,9 +1,12 @@
 namespace Branerex.Views {
     public partial class SettingsDeviceView : Branerex.Controls.CancelableControl {
         private readonly object _guard = new object();
+        private readonly Branerex.ViewModels.SettingsDeviceViewModel _viewModel;
         
         public SettingsDeviceView() {
             this.InitializeComponent();
+            this._viewModel = Caliburn.Micro.ViewModelLocator.LocateForView(this) as Branerex.ViewModels.SettingsDeviceViewModel;
+            this.DataContext = this._viewModel;
         }
 
         /// <summary>
@@ -23,6 +26,18 @@ namespace Branerex.Views {
                     this.Launch.Click -= value;
                 }
             }
+        }
+
+        private void HandleGatheringClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.ToggleGathering(this.Cancellation);
+        }
+
+        private void HandleLaunchClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.ToggleLaunch();
+        }
+
+        private void HandleDarkModeClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.ToggleTheme();
         }
     }
 }

@@ -32,6 +32,7 @@ namespace Branerex.Views
             IoC.Get<IEventAggregator>().SubscribeOnUIThread(this);
 
             _viewModel = ViewModelLocator.LocateForView(this) as SettingsViewModel;
+            DataContext = _viewModel;
         }
 
         public Task HandleAsync(DisplaySettings message, CancellationToken cancellationToken)
@@ -44,6 +45,24 @@ namespace Branerex.Views
                 UnregisteredSettings.IsSelected = true;
 
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Login, Signup and ChangePassword open their windows through the view model's events.
+        /// </summary>
+        private void HandleLoginClick(object sender, RoutedEventArgs e)
+        {
+            _viewModel.Login(Cancellation);
+        }
+
+        private void HandleSignupClick(object sender, RoutedEventArgs e)
+        {
+            _viewModel.Signup(Cancellation);
+        }
+
+        private void HandleChangePasswordClick(object sender, RoutedEventArgs e)
+        {
+            _viewModel.ChangePassword(Cancellation);
         }
 
         private async void HandleLogoutClick(object sender, RoutedEventArgs e)

@@ -84,6 +84,7 @@ namespace Branerex.Views
             IoC.Get<IEventAggregator>().SubscribeOnUIThread(this);
 
             _viewModel = ViewModelLocator.LocateForView(this) as SignupViewModel;
+            DataContext = _viewModel;
         }
 
         #endregion
@@ -201,6 +202,16 @@ namespace Branerex.Views
             // Reached in Auto mode without the runtime, and in any mode other than Auto or
             // Chromium.
             return new FacebookExplorerDialog(cancellationToken);
+        }
+
+        /// <summary>
+        /// Submits the e-mail, the typed password and the coupon; the last attempt's error goes
+        /// first.
+        /// </summary>
+        private void HandleSignupClick(object sender, RoutedEventArgs e)
+        {
+            SignupError.Clear();
+            _viewModel.Signup(Email, PasswordInput.Password, CouponInput.Text, Cancellation);
         }
 
         private void HandleLostEmailFocus(object sender, KeyboardFocusChangedEventArgs e)

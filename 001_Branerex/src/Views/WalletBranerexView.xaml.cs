@@ -14,6 +14,7 @@ namespace Branerex.Views
 		{
 			InitializeComponent();
 			_viewModel = ViewModelLocator.LocateForView(this) as WalletBranerexViewModel;
+			DataContext = _viewModel;
 		}
 
 		/// <summary>

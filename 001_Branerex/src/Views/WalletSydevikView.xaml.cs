@@ -1,6 +1,8 @@
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
+using Caliburn.Micro;
+using Branerex.ViewModels;
 
 namespace Branerex.Views
 {
@@ -15,8 +17,9 @@ namespace Branerex.Views
 		{
 			try
 			{
-				// A missing or non-string Tag and a failed start both end in the catch below.
-				Process.Start((string)((Button)sender).Tag);
+				// A missing or non-string Tag and a failed start both end in the catch below. The
+				// wallets' view model renews the token in the address.
+				Process.Start((ViewModelLocator.LocateForView(this) as AccountWalletsViewModel).EnrichUrl((string)((Button)sender).Tag));
 			}
 			catch
 			{

@@ -10,6 +10,9 @@ namespace Branerex.Views
 		public WelcomeView()
 		{
 			InitializeComponent();
+			// Set here, so the lookup on each click finds this view model and not one a parent
+			// view gives as its DataContext.
+			DataContext = ViewModelLocator.LocateForView(this);
 		}
 
 		/// <summary>

@@ -6,6 +6,12 @@ namespace Branerex.Common.Configuration
 {
     public class ConfigurationSettingsBase : ApplicationSettingsBase
     {
+        /// <summary>
+        /// Reads, writes and saves come from several timer threads; one lock keeps them from
+        /// overlapping on the file.
+        /// </summary>
+        private readonly object _guard = new object();
+
         protected ConfigurationSettingsBase()
         {
             try
@@ -39,7 +45,8 @@ namespace Branerex.Common.Configuration
 
         public sealed override void Save()
         {
-            base.Save();
+            lock (_guard)
+                base.Save();
         }
         public sealed override void Upgrade()
         {
@@ -49,13 +56,17 @@ namespace Branerex.Common.Configuration
         {
             get
             {
-                return base[propertyName];
+                lock (_guard)
+                    return base[propertyName];
             }
             // Every assignment saves at once, so each property write costs a disk write.
             set
             {
-                base[propertyName] = value;
-                Save();
+                lock (_guard)
+                {
+                    base[propertyName] = value;
+                    Save();
+                }
             }
         }
     }

@@ -12,9 +12,10 @@ namespace Branerex.Common.Host
         /// </summary>
         private static readonly string _defaultId = "da39a3ee5e6b4b0d3255bfef95601890afd80709";
         /// <summary>
-        /// One shared searcher queries WMI on every property read; results are not cached.
+        /// A searcher is created inside the callers' try blocks on every property read, so a host
+        /// without WMI gives empty values; results are not cached.
         /// </summary>
-        private static readonly ManagementObjectSearcher _searcher = new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
+        private static ManagementObjectSearcher _searcher => new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
 
         private readonly string _id;
 

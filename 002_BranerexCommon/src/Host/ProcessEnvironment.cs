@@ -71,6 +71,10 @@ namespace Branerex.Common.Host
         Full,
         Limited
     }
+    enum TokenInformationClass
+    {
+        TokenElevationType = 18
+    }
 
     public class ProcessEnvironment : IProcessEnvironment
     {

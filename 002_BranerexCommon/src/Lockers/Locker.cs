@@ -18,7 +18,7 @@ namespace Branerex.Common.Lockers
             return new Releaser(_guard);
         }
 
-        public async Task<IDisposable> LockAsync(CancellationToken cancellationToken)
+        public async Task<IDisposable> LockAsync(CancellationToken cancellationToken = default)
         {
             // If cancellation fires while waiting, the lock is not taken and no releaser is
             // returned.

@@ -104,13 +104,12 @@ namespace Branerex.Common.Loggers
         {
             lock (_guard)
             {
-                SentrySdk.WithScope(scope =>
+                SentrySdk.CaptureException(exception, scope =>
                 {
                     scope.Level = level;
-                    // Level and extras are set on the temporary scope of WithScope, so they apply
-                    // to this event only.
+                    // Level and extras are set on the temporary scope of this capture, so they
+                    // apply to this event only.
                     scope.SetExtras(_info);
-                    SentrySdk.CaptureException(exception);
                 });
             }
         }
@@ -118,11 +117,10 @@ namespace Branerex.Common.Loggers
         {
             lock (_guard)
             {
-                SentrySdk.WithScope(scope =>
+                SentrySdk.CaptureMessage(message, scope =>
                 {
                     scope.SetExtras(_info);
-                    SentrySdk.CaptureMessage(message, level);
-                });
+                }, level);
             }
         }
         public void Debug(Exception exception)

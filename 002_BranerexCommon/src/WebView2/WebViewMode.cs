@@ -7,6 +7,11 @@ namespace Branerex.Common.WebView2
         /// </summary>
         Default,
         WebView2,
-        Legacy
+        Legacy,
+        // The views' names for the same modes.
+        AutoNative = Default,
+        Native = WebView2,
+        Auto = Default,
+        Chromium = WebView2
     }
 }

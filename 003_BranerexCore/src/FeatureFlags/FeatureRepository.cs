@@ -21,7 +21,7 @@ namespace Branerex.Core.FeatureFlags
     /// Keeps feature values in a GrowthBook instance that starts from values cached in settings,
     /// refreshes them on a timer, saves fresh ones back to settings and notifies subscribers.
     /// </summary>
-    public class FeatureRepository : IFeatureRepository
+    public class FeatureRepository : IFeatureRepository, IPublisher<FeaturesMessage>, IDisposable
     {
         private readonly Publisher<FeaturesMessage> _features = new Publisher<FeaturesMessage>();
 
@@ -32,7 +32,7 @@ namespace Branerex.Core.FeatureFlags
         private readonly ILogger _logger;
         private readonly IFeatureSettings _settings;
 
-        private readonly string _url = "https://features.example/api/features/<CLIENT_KEY>";
+        private readonly string _url = System.Configuration.ConfigurationManager.AppSettings["FeaturesUri"] ?? "https://features.example/api/features/<CLIENT_KEY>";
 
         private GrowthBook.GrowthBook _gb;
 

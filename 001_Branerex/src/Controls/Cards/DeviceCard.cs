@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Branerex.Core.Models;
 
 namespace Branerex.Controls.Cards
 {

@@ -22,7 +22,7 @@ public class NetClient : INetClient
     private readonly HttpClient _client;
     private readonly IJsonSerializer _serializer;
 
-    private static readonly string _apiUri = "https://api.bandwidth-share.example/";
+    private static readonly string _apiUri = System.Configuration.ConfigurationManager.AppSettings["ApiUri"] ?? "https://api.bandwidth-share.example/";
 
     public NetClient(HttpClient client, IProcessEnvironment environment, IJsonSerializer serializer)
     {

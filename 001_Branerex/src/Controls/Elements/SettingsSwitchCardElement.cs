@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Branerex.Controls.Elements
+{
+    /// <summary>
+    /// An on/off setting; Click reports each switch.
+    /// </summary>
+    public class SettingsSwitchCardElement : CheckBox
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Branerex.Events
+{
+    public class ShowChangePassword
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Events.UI
+{
+    public class DisplayAccount
+    {
+        public bool Authorized { get; set; }
+    }
+}

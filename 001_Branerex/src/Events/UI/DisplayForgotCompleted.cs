@@ -1,0 +1,7 @@
+namespace Branerex.Events.UI
+{
+    public class DisplayForgotCompleted
+    {
+        public bool Succeeded { get; set; }
+    }
+}

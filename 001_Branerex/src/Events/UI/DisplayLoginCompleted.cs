@@ -1,0 +1,7 @@
+namespace Branerex.Events.UI
+{
+    public class DisplayLoginCompleted
+    {
+        public bool Succeeded { get; set; }
+    }
+}

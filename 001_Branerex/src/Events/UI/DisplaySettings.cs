@@ -1,0 +1,7 @@
+namespace Branerex.Events.UI
+{
+    public class DisplaySettings
+    {
+        public bool Authorized { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Branerex.Events.UI
+{
+    public class DisplaySignupCompleted
+    {
+        public bool Succeeded { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Branerex.Events.UI
+{
+    public class DisplayWindow
+    {
+    }
+}

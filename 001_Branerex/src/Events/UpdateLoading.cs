@@ -1,0 +1,7 @@
+namespace Branerex.Events
+{
+    public class UpdateLoading
+    {
+        public bool Loaded { get; set; }
+    }
+}

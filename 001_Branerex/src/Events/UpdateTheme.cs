@@ -1,0 +1,9 @@
+using Branerex.Enums;
+
+namespace Branerex.Events
+{
+    public class UpdateTheme
+    {
+        public ThemeType Theme { get; set; }
+    }
+}
