@@ -26,8 +26,8 @@ namespace ApiServer
         private const int MinPasswordLength = 8;
         private const decimal MinPayout = 5000m;
         private const int HistoryDays = 30;
-        private const string TosVersion = "3";
-        private const string TosText = "Terms of Service, version 3.\n\nBy sharing your unused bandwidth you agree to the use of your connection by the service, as described in these terms.";
+        private string TosVersion = "3";                  // the current terms; PublishTerms brings out a newer version
+        private string TosText = "Terms of Service, version 3.\n\nBy sharing your unused bandwidth you agree to the use of your connection by the service, as described in these terms.";
 
         private class ApiError : Exception
         {
@@ -57,6 +57,11 @@ namespace ApiServer
         private readonly Random _random = new Random();
 
         public string BaseUri { get; }
+
+        public void PublishTerms(string version, string text)
+        {
+            lock (_lock) { TosVersion = version; TosText = text; }
+        }
 
         /// <summary>port 0 picks a free port; networkLimit 0 or less means no limit of devices per address.</summary>
         public Server(int port, int networkLimit, IEnumerable<string> badIps)

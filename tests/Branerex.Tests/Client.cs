@@ -3,28 +3,14 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using ApiServer;
-using Branerex.Common.Analytics;
-using Branerex.Common.Host;
-using Branerex.Common.Launchers;
-using Branerex.Common.Loggers;
-using Branerex.Common.Serializers;
-using Branerex.Common.WebView2;
 using Branerex.Configuration;
 using Branerex.Core;
-using Branerex.Core.Components;
-using Branerex.Core.FeatureFlags;
-using Branerex.Core.Providers;
-using Branerex.Core.Providers.Net;
 using Branerex.Proxies;
-using Branerex.Utilities.Coupons;
-using Branerex.Utilities.ExternalLinks;
 using Branerex.Utilities.Theme;
-using Branerex.Validators;
 using Branerex.ViewModels;
 using Caliburn.Micro;
 using Xunit;
@@ -34,46 +20,37 @@ using Xunit;
 namespace Branerex.Tests
 {
     /// <summary>
-    /// The WPF client's classes joined as its start joins them: one instance of each view-model over the
-    /// real Service, components and Caliburn's EventAggregator, against the API stand-in on the address
-    /// that the test's .config gives NetClient and FeatureRepository.
+    /// The WPF client's classes joined by its start's Bootstrapper, the windows aside, against the API
+    /// stand-in on the address that the test's .config gives NetClient and FeatureRepository.
     /// </summary>
     public sealed class Client : IDisposable
     {
         public const string Password = "secret-password";
 
         public readonly Server Server;
-        public readonly PresentationSettings Settings;
-        public readonly Proxy Proxy = new Proxy();
-        public readonly Logger Logger = new Logger(new ProcessEnvironment());
-        public readonly EventAggregator Aggregator = new EventAggregator();
+        public readonly Bootstrapper Bootstrapper = new Bootstrapper();
         public readonly Recorder Messages = new Recorder();
-        public readonly FeatureRepository Features;
-        public readonly Worker Worker;
-        public readonly Service Service;
-        public readonly Analytic Analytic;
-        public readonly ThemeManager Theme;
 
-        public readonly MainViewModel Shell;
-        public readonly DashboardViewModel Dashboard;
-        public readonly AuthenticationViewModel Authentication;
-        public readonly LoginViewModel Login;
-        public readonly SignupViewModel Signup;
-        public readonly ForgotViewModel Forgot;
-        public readonly ChangePasswordViewModel ChangePassword;
-        public readonly CouponViewModel Coupon;
-        public readonly TermsViewModel Terms;
-        public readonly WelcomeViewModel Welcome;
-        public readonly HeaderViewModel Header;
-        public readonly SettingsViewModel SettingsPage;
-        public readonly SettingsDeviceViewModel SettingsDevice;
-        public readonly StreamingViewModel Streaming;
-        public readonly DeviceStatusViewModel DeviceStatus;
-        public readonly DeviceCreditsViewModel DeviceCredits;
-        public readonly DeviceAccountViewModel DeviceAccount;
-        public readonly AccountWalletsViewModel Wallets;
-        public readonly WalletBranerexViewModel WalletBranerex;
-        public readonly WalletSydevikViewModel WalletSydevik;
+        public PresentationSettings Settings => IoC.Get<PresentationSettings>();
+        public Proxy Proxy => IoC.Get<Proxy>();
+        public IService Service => IoC.Get<IService>();
+        public MainViewModel Shell => IoC.Get<MainViewModel>();
+        public DashboardViewModel Dashboard => IoC.Get<DashboardViewModel>();
+        public LoginViewModel Login => IoC.Get<LoginViewModel>();
+        public SignupViewModel Signup => IoC.Get<SignupViewModel>();
+        public ForgotViewModel Forgot => IoC.Get<ForgotViewModel>();
+        public ChangePasswordViewModel ChangePassword => IoC.Get<ChangePasswordViewModel>();
+        public CouponViewModel Coupon => IoC.Get<CouponViewModel>();
+        public TermsViewModel Terms => IoC.Get<TermsViewModel>();
+        public WelcomeViewModel Welcome => IoC.Get<WelcomeViewModel>();
+        public HeaderViewModel Header => IoC.Get<HeaderViewModel>();
+        public SettingsViewModel SettingsPage => IoC.Get<SettingsViewModel>();
+        public SettingsDeviceViewModel SettingsDevice => IoC.Get<SettingsDeviceViewModel>();
+        public StreamingViewModel Streaming => IoC.Get<StreamingViewModel>();
+        public DeviceStatusViewModel DeviceStatus => IoC.Get<DeviceStatusViewModel>();
+        public DeviceCreditsViewModel DeviceCredits => IoC.Get<DeviceCreditsViewModel>();
+        public AccountWalletsViewModel Wallets => IoC.Get<AccountWalletsViewModel>();
+        public WalletBranerexViewModel WalletBranerex => IoC.Get<WalletBranerexViewModel>();
 
         static Client()
         {
@@ -95,52 +72,16 @@ namespace Branerex.Tests
 
         public Client(params string[] badIps)
         {
-            Server = new Server(new Uri(ConfigurationManager.AppSettings["ApiUri"]).Port, 0, badIps);
+            var port = new Uri(ConfigurationManager.AppSettings["ApiUri"]).Port;
+            Server = new Server(port, 0, badIps);
             Server.Start();
             NewSettingsFolder();
-            Settings = new PresentationSettings();
+            // Sentry's DSN on this machine, as the stand-in's features give it.
+            new PresentationSettings().SentryDsnFeature = $"http://public@127.0.0.1:{port}/1";
 
-            var serializer = new JsonSerializer();
-            Features = new FeatureRepository(new HttpClient(), serializer, Proxy, Logger, Settings);
-            var platform = new Platform(Logger, Proxy);
-            var provider = new Provider(new NetClient(new HttpClient(), new ProcessEnvironment(), serializer), platform);
-            var identifier = new Identifier(Logger, provider, Settings);
-            var information = new Information(provider);
-            var streaming = new Core.Components.Streaming(provider);
-            var terms = new Core.Components.Terms(provider);
-            Worker = new Worker(Logger, identifier, Proxy, Settings, Features, Features);
-            Service = new Service(Logger, provider, identifier, information, streaming, terms, Worker, Features, Features);
-            Analytic = new Analytic(Logger, Proxy);
-            Theme = new ThemeManager(Aggregator, Settings);
-            var enricher = new UriEnricher(Settings, Logger);
-            var links = new ExternalLinkManager(Features, Features);
-            var coupons = new CouponDescriptionManager(Features, Features);
-            var email = new EmailValidator();
-            var password = new PasswordValidator();
-
-            Aggregator.SubscribeOnPublishedThread(Messages);
-            Shell = new MainViewModel(Aggregator, Service, Analytic, Logger, Service, Service, information, Worker, terms);
-            Dashboard = new DashboardViewModel(Aggregator, Settings, Features, enricher, terms, terms, Service, Service, Features, information);
-            Authentication = new AuthenticationViewModel(Aggregator, Settings);
-            Login = new LoginViewModel(Aggregator, Service, email, password, Analytic, Logger, Features, Features);
-            Signup = new SignupViewModel(Aggregator, Service, email, password, Analytic, Logger, Features, Features);
-            Forgot = new ForgotViewModel(Aggregator, Service, email, Analytic, Logger);
-            ChangePassword = new ChangePasswordViewModel(Aggregator, password, Analytic, Logger, Service, Service);
-            Coupon = new CouponViewModel(Service, Analytic, Logger, coupons, Features);
-            Terms = new TermsViewModel(Logger, Service, Analytic, Theme, terms, Service);
-            Welcome = new WelcomeViewModel(Aggregator, Settings, Service, streaming, terms);
-            Header = new HeaderViewModel(Aggregator, Service, Settings, Analytic, Logger, Service, Service, identifier, streaming, Worker, terms);
-            SettingsPage = new SettingsViewModel(Aggregator, Service, links, information, Service, terms);
-            SettingsDevice = new SettingsDeviceViewModel(new Launcher(), Service, Analytic, Logger, Theme, Features, Worker, Features);
-            Streaming = new StreamingViewModel(Service, Analytic, Logger, links, streaming, Worker);
-            DeviceStatus = new DeviceStatusViewModel(platform, new Runtime(), Features, Aggregator, Service, streaming, information, Worker, Features);
-            DeviceCredits = new DeviceCreditsViewModel(Aggregator, links, information, information);
-            DeviceAccount = new DeviceAccountViewModel(Aggregator, enricher, links, Service);
-            Wallets = new AccountWalletsViewModel(Aggregator, Features, Settings, enricher, links, Service, information, Features);
-            WalletBranerex = new WalletBranerexViewModel(enricher, information);
-            WalletSydevik = new WalletSydevikViewModel(information);
-            Analytic.Init();
-            Theme.Initialize();
+            Bootstrapper.Compose();
+            IoC.Get<IEventAggregator>().SubscribeOnPublishedThread(Messages);
+            IoC.Get<IThemeManager>().Initialize();
         }
 
         /// <summary>Starts as the window's Initialize does, and waits for the terms a new device is shown.</summary>
@@ -185,12 +126,8 @@ namespace Branerex.Tests
 
         public void Dispose()
         {
-            Service.Dispose();
-            Worker.Dispose();
-            Features.Dispose();
-            Analytic.Dispose();
+            Bootstrapper.Dispose();
             Server.Dispose();
-            Logger.Dispose();
         }
     }
 

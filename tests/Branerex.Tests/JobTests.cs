@@ -126,6 +126,24 @@ namespace Branerex.Tests
         }
 
         [Fact]
+        public async Task Accepting_an_updated_version_reports_that_version()
+        {
+            using (var c = new Client())
+            {
+                var email = await c.SignedOutAsync();
+                c.Server.PublishTerms("4", "Terms of Service, version 4.");
+                await c.Service.LogInAsync(email, Client.Password, None);
+                Client.Until(() => c.Dashboard.Text.Contains("version 4") && c.Terms.CanAccept);
+                c.Messages.Clear();
+
+                c.Terms.Accept(None);
+
+                // The server refuses any other version; the accepted update leads on from the terms.
+                c.Messages.Wait<SelectWelcome>();
+            }
+        }
+
+        [Fact]
         public void A_network_the_service_refuses_shows_its_error_and_stops_sharing()
         {
             using (var c = new Client("127.0.0.1"))
@@ -140,15 +158,15 @@ namespace Branerex.Tests
         }
 
         [Fact]
-        public void Coupon_check_describes_a_valid_and_an_expired_coupon()
+        public async Task Coupon_check_describes_a_valid_and_an_expired_coupon()
         {
             using (var c = new Client())
             {
-                c.Coupon.CheckAsync("WELCOME5", None).Wait();
+                await c.Coupon.CheckAsync("WELCOME5", None);
                 Assert.Equal(CouponStatus.Success, c.Coupon.Status);
                 Assert.Equal("$5", c.Coupon.Description);
 
-                c.Coupon.CheckAsync("OLD5", None).Wait();
+                await c.Coupon.CheckAsync("OLD5", None);
                 Assert.Equal(CouponStatus.Error, c.Coupon.Status);
                 Assert.Equal("Coupon code is expired!", c.Coupon.Description);
             }

@@ -4,6 +4,7 @@ using System.Windows;
 using Caliburn.Micro;
 using Branerex.Controls;
 using Branerex.Events.UI;
+using Branerex.ViewModels;
 
 namespace Branerex.Views {
     public partial class DashboardView : CancelableControl,
@@ -31,6 +32,7 @@ namespace Branerex.Views {
             // Tab changes come from aggregator messages; subscribing on the UI thread lets the
             // handlers set IsSelected directly.
             IoC.Get<IEventAggregator>().SubscribeOnUIThread(this);
+            DataContext = ViewModelLocator.LocateForView(this);
         }
 
         public Task HandleAsync(SelectTerms message, CancellationToken cancellationToken) {
@@ -92,6 +94,20 @@ namespace Branerex.Views {
 
         private void HandleOverlayCloseClick(object sender, RoutedEventArgs e) {
             Overlay.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// The error tabs retry as the main window does on refresh: the service starts over.
+        /// </summary>
+        private void HandleRefreshClick(object sender, RoutedEventArgs e) {
+            IoC.Get<MainViewModel>().Initialize();
+        }
+
+        /// <summary>
+        /// The expired session leads to log in, as the account panel's login does.
+        /// </summary>
+        private void HandleSessionExpiredClick(object sender, RoutedEventArgs e) {
+            IoC.Get<DeviceAccountViewModel>().Login(Cancellation);
         }
     }
 }

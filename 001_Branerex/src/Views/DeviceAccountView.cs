@@ -21,6 +21,17 @@ namespace Branerex.Views {
             return System.Threading.Tasks.Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Login and Signup open the authentication window through the view model's events.
+        /// </summary>
+        private void HandleLoginClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.Login(this.Cancellation);
+        }
+
+        private void HandleSignupClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.Signup(this.Cancellation);
+        }
+
         private void HandleDashboardClick(object sender, System.Windows.RoutedEventArgs e) {
             try {
                 // Any failure to open the dashboard is ignored, and the click then does nothing.

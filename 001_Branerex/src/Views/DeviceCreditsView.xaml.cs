@@ -18,6 +18,7 @@ namespace Branerex.Views {
         public DeviceCreditsView() {
             InitializeComponent();
             _viewModel = ViewModelLocator.LocateForView(this) as DeviceCreditsViewModel;
+            DataContext = _viewModel;
         }
 
         /// <summary>

@@ -20,6 +20,11 @@ namespace Branerex.Views {
         public DeviceStatusView() {
             InitializeComponent();
             _viewModel = ViewModelLocator.LocateForView(this) as DeviceStatusViewModel;
+            DataContext = _viewModel;
+        }
+
+        private void HandleAnnouncementsClick(object sender, RoutedEventArgs e) {
+            _viewModel.ShowOverlay();
         }
     }
 }

@@ -5,6 +5,7 @@ namespace Branerex.Views {
         public HeaderView() {
             this.InitializeComponent();
             this._viewModel = Caliburn.Micro.ViewModelLocator.LocateForView(this) as Branerex.ViewModels.HeaderViewModel;
+            this.DataContext = this._viewModel;
         }
 
         /// <summary>
@@ -19,6 +20,10 @@ namespace Branerex.Views {
             if (status.HasValue) {
                 this._viewModel.UpdateStreaming(status.Value, this.Cancellation);
             }
+        }
+
+        private void HandleStreamingPromoCloseClick(object sender, System.Windows.RoutedEventArgs e) {
+            this._viewModel.CancelPromo();
         }
 
         private async void HandleSharingDisabledDetailsClick(object sender, System.Windows.RoutedEventArgs e) {

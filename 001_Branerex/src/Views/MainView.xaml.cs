@@ -25,6 +25,7 @@ namespace Branerex.Views
         public MainView(IEventAggregator aggregator)
         {
             InitializeComponent();
+            Tray.Icon = Properties.Resources.ToastIcon;
             aggregator.SubscribeOnUIThread(this);
 
             _quitDialog = new QuitDialog { Owner = this };
@@ -40,6 +41,7 @@ namespace Branerex.Views
             // If the lookup yields no MainViewModel, this stays null and the tray handlers do
             // nothing.
             _viewModel = ViewModelLocator.LocateForView(this) as MainViewModel;
+            TrayControl.DataContext = _viewModel;
             _viewModel?.Initialize();
 
             if (!silent)

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows;
+using Caliburn.Micro;
 using Branerex.Controls;
 using Branerex.Controls.Dialogs;
 using Branerex.Enums;
@@ -55,6 +56,7 @@ namespace Branerex.Views
         {
             InitializeComponent();
             _viewModel = ViewModelLocator.LocateForView(this) as StreamingViewModel;
+            DataContext = _viewModel;
         }
 
         #endregion
@@ -81,6 +83,14 @@ namespace Branerex.Views
                 _viewModel.Enable(Cancellation);
             else
                 _viewModel.Disable(Cancellation);
+        }
+
+        /// <summary>
+        /// The switch shows the last Enabled received; the toggle request flips that value.
+        /// </summary>
+        private void HandleSwitchClick(object sender, RoutedEventArgs e)
+        {
+            _viewModel.Toggle(Cancellation);
         }
 
         private void HandleHyperlinkClick(object sender, RoutedEventArgs e)

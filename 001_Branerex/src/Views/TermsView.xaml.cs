@@ -34,6 +34,7 @@ namespace Branerex.Views
 		{
 			InitializeComponent();
 			_viewModel = ViewModelLocator.LocateForView(this) as TermsViewModel;
+			DataContext = _viewModel;
 		}
 
 		private static void OnDataPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -70,6 +71,15 @@ namespace Branerex.Views
 			// instead.
 			e.Cancel = true;
 			Process.Start(e.Uri.AbsoluteUri);
+		}
+
+		/// <summary>
+		/// Agree stays in its loading state while CanAccept is false, so this runs only when
+		/// accepting is allowed.
+		/// </summary>
+		private void HandleAgreeClick(object sender, RoutedEventArgs e)
+		{
+			_viewModel.Accept(Cancellation);
 		}
 
 		private void HandleBrowserLoadCompleted(object sender, NavigationEventArgs e)

@@ -137,7 +137,8 @@ public class Terms : ITerms, IPublisher<TermsMessage>, IPublisher<TermsTextMessa
     /// the same.
     /// </summary>
     private bool IsConsentChanged(IdData id, TosData status) =>
-        _id == null || _id.Vid != id.Vid || _status == null || _status.Accepted != status.Accepted;
+        _id == null || _id.Vid != id.Vid || _status == null || _status.Accepted != status.Accepted
+        || _status.Current != status.Current;
 
     /// <summary>
     /// The cache is reused only for the same Vid and token and for less than one day; for example,

@@ -3,7 +3,7 @@ using System.Windows;
 namespace Branerex.Controls.Dialogs
 {
     /// <summary>
-    /// Asks to confirm; Result is true for Quit, false for Cancel.
+    /// Asks to confirm; Quit sets Result true and shuts the application down, Cancel sets it false.
     /// </summary>
     public partial class QuitDialog : WindowBase
     {
@@ -17,6 +17,7 @@ namespace Branerex.Controls.Dialogs
         private void HandleQuitClick(object sender, RoutedEventArgs e)
         {
             this.Result = true;
+            Application.Current.Shutdown();
         }
 
         private void HandleCancelClick(object sender, RoutedEventArgs e)
