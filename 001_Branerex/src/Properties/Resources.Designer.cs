@@ -152,6 +152,16 @@ namespace Branerex.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Icon.
         /// </summary>
+        internal static System.Drawing.Icon ToastIcon {
+            get {
+                object obj = ResourceManager.GetObject("ToastIcon", resourceCulture);
+                return ((global::System.Drawing.Icon)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Icon.
+        /// </summary>
         internal static System.Drawing.Icon Tray_Alarm {
             get {
                 object obj = ResourceManager.GetObject("Tray_Alarm", resourceCulture);
