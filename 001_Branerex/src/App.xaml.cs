@@ -49,8 +49,9 @@ namespace Branerex
 
             var aggregator = IoC.Get<IEventAggregator>();
             var mainView = new MainView(aggregator);
-            new AuthenticationView(aggregator);
-            new ChangePasswordView(aggregator);
+            // Owned by the main window, which their modal display disables meanwhile.
+            new AuthenticationView(aggregator) { Owner = mainView };
+            new ChangePasswordView(aggregator) { Owner = mainView };
 
             // The windows listen now, so the stored theme reaches them.
             IoC.Get<IThemeManager>().Initialize();

@@ -84,7 +84,8 @@ namespace Branerex
 
             // One instance of each view model: views locate them again and again, and each
             // subscribes to the publishers once. Those no view locates run only because they
-            // are created here.
+            // are created here. MainViewModel hears each message before DashboardViewModel, so
+            // on an expired session the window is shown after it is hidden.
             Add(new MainViewModel(aggregator, service, analytic, logger, service, service, information, worker, terms));
             Add(new DashboardViewModel(aggregator, settings, featureRepository, uriEnricher, terms, terms, service, service, featureRepository, information));
             Add(new AuthenticationViewModel(aggregator, settings));

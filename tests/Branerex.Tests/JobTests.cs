@@ -201,7 +201,8 @@ namespace Branerex.Tests
                 c.Streaming.Toggle(None);
 
                 Client.Until(() => c.Streaming.Enabled && c.Streaming.Idle);
-                Assert.Equal(StreamingStatus.Queued, c.Streaming.Status);
+                // Queued until the server counts the device as delivering, which a recent ping may already give.
+                Assert.Contains(c.Streaming.Status, new[] { StreamingStatus.Queued, StreamingStatus.Active });
                 Assert.False(c.Header.Promote);
             }
         }

@@ -108,8 +108,9 @@ namespace Branerex.ViewModels
                 // streaming messages no longer mark the window pending.
                 _settings.Verified = true;
                 
-                // Update window condition: Welcome (1/2) -> Device
-                if (_termsAccepted && !_userAuthorized)
+                // Update window condition: Welcome (1/2) -> Device, also for an authorized user
+                // with no streaming window pending
+                if (_termsAccepted && (!_userAuthorized || !_streamingPending))
                 {
                     // Streaming may still be published after this in the same call, so both
                     // windows can be requested.
