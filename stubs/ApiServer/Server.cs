@@ -168,9 +168,9 @@ namespace ApiServer
                 return (200, _features);
             if (p.Length < 3 || p[0] != "api" || p[1] != "v1")
                 throw NotFound();
-            // the id in vids/{vid}, devices/{id} and coupons/{code} becomes "*" in the route
+            // the id in vids/{vid} and coupons/{code} becomes "*" in the route
             var parts = p.Skip(2).ToArray();
-            var id = parts.Length > 1 && (parts[0] == "vids" || parts[0] == "devices" || parts[0] == "coupons") ? parts[1] : null;
+            var id = parts.Length > 1 && (parts[0] == "vids" || parts[0] == "coupons") ? parts[1] : null;
             if (id != null)
                 parts[1] = "*";
             switch (r.Method + " " + string.Join("/", parts))
@@ -198,8 +198,6 @@ namespace ApiServer
                 case "POST vids/*/tos/actions": return TosAction(r, VidOf(r, id));
                 case "GET vids/*/tos/text": VidOf(r, id); return Ok(new { text = TosText, tos_version = TosVersion });
                 case "GET vids/*/total_traffic": return Traffic(r, null, VidOf(r, id));
-                case "GET devices/*/balances/total": return Ok(new { balance = Balance(DeviceEntries(r, id).Sum(e => e.Credits)) });
-                case "GET devices/*/earnings/stats": return Ok(History(DeviceEntries(r, id)));
                 default: throw NotFound();
             }
         }
@@ -469,14 +467,6 @@ namespace ApiServer
         }
 
         // A device, named by its machine id (x-uid), as far as it served the caller's account.
-        private IEnumerable<Entry> DeviceEntries(Request r, string uid)
-        {
-            var user = Bearer(r, true);
-            if (!_vids.Values.Any(v => v.User == user && v.Uid == uid))
-                throw new ApiError(404, "resource_not_found", "The account has no such device.");
-            return _ledger.Where(e => e.User == user && e.Vid != null && e.Vid.Uid == uid).ToList();
-        }
-
         // ---- coupons
 
         private Coupon FindCoupon(string code) =>
