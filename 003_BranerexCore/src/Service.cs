@@ -106,8 +106,9 @@ namespace Branerex.Core
             }
             finally
             {
-                // The refresh timer starts even when worker setup or every identifier attempt
-                // fails. The exception still reaches the caller.
+                // The refresh timer starts over, with a refresh at once, even when worker setup or
+                // every identifier attempt fails. The exception still reaches the caller.
+                await _refreshTimer.StopAsync(CancellationToken.None).ConfigureAwait(false);
                 _refreshTimer.Start();
             }
         }
@@ -424,12 +425,11 @@ namespace Branerex.Core
         private async Task HandleErrorAsync(Exception exception, CancellationToken cancellationToken)
         {
             // An expired session is cleared locally. External = true marks a logout the user did
-            // not request, unlike LogOutAsync; as there, the refresh timer starts again.
+            // not request, unlike LogOutAsync.
             if (exception is ExpiredException)
             {
                 await ClearAsync(cancellationToken).ConfigureAwait(false);
                 _auth.Publish(new AuthMessage { Authorized = false, External = true });
-                _refreshTimer.Start();
             }
             else if (exception is MaintenanceException)
             {

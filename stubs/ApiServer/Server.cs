@@ -1,6 +1,6 @@
 // Small working replacement of the backend API and the feature service, on loopback, for running and
-// testing the clients here (the real service can't be had). Written from the calls of the tray's and
-// Core's NetClient: in-memory devices (vids), accounts, tokens, ledger, coupons and terms; real rules.
+// testing the clients. It answers the calls of the tray's and Core's NetClient: in-memory devices (vids),
+// accounts, tokens, ledger, coupons and terms; real rules.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -47,6 +47,7 @@ namespace ApiServer
         private readonly HttpListener _listener = new HttpListener();
         private readonly int _networkLimit;
         private readonly HashSet<string> _badIps;
+        private readonly HashSet<string> _sydevik;
         private readonly List<Coupon> _coupons;
         private readonly string _features;
         private readonly Dictionary<string, Vid> _vids = new Dictionary<string, Vid>();
@@ -63,8 +64,9 @@ namespace ApiServer
             lock (_lock) { TosVersion = version; TosText = text; }
         }
 
-        /// <summary>port 0 picks a free port; networkLimit 0 or less means no limit of devices per address.</summary>
-        public Server(int port, int networkLimit, IEnumerable<string> badIps)
+        /// <summary>port 0 picks a free port; networkLimit 0 or less means no limit of devices per address;
+        /// accounts whose e-mail is in sydevik earn through Sydevik (jt_toggle false), the others through Branerex.</summary>
+        public Server(int port, int networkLimit, IEnumerable<string> badIps, IEnumerable<string> sydevik = null)
         {
             if (port == 0)
             {
@@ -76,6 +78,7 @@ namespace ApiServer
             BaseUri = $"http://127.0.0.1:{port}/";
             _networkLimit = networkLimit;
             _badIps = new HashSet<string>(badIps ?? Enumerable.Empty<string>());
+            _sydevik = new HashSet<string>(sydevik ?? Enumerable.Empty<string>(), StringComparer.OrdinalIgnoreCase);
             var dir = AppDomain.CurrentDomain.BaseDirectory;
             _coupons = JArray.Parse(File.ReadAllText(Path.Combine(dir, "coupons.json"))).Select(c => new Coupon
             {
@@ -398,7 +401,7 @@ namespace ApiServer
                 referral_code = user.Id.Substring(0, 8).ToUpperInvariant(),
                 created_at = user.Created,
                 registration_ip = user.Ip,
-                jt_toggle = true
+                jt_toggle = !_sydevik.Contains(user.Email)
             };
         }
 
@@ -466,7 +469,6 @@ namespace ApiServer
             return result;
         }
 
-        // A device, named by its machine id (x-uid), as far as it served the caller's account.
         // ---- coupons
 
         private Coupon FindCoupon(string code) =>

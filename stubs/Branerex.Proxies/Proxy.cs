@@ -1,4 +1,4 @@
-// Plain stand-in for the maker's native sharing engine (Branerex.Proxies), which no registry here serves: it holds
+// Plain stand-in for the native sharing engine (Branerex.Proxies): it holds
 // only the members Common and Core call, shares nothing, and only records what it was told.
 using System;
 using System.Security.Cryptography;

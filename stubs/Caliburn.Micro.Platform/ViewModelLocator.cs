@@ -1,4 +1,4 @@
-// Small working replacement for Caliburn.Micro's WPF part (Caliburn.Micro.Platform), which no registry here serves:
+// Small working replacement for Caliburn.Micro's WPF part (Caliburn.Micro.Platform):
 // only ViewModelLocator.LocateForView, the one member of it the WPF client calls. As Caliburn does, it gives the view's
 // DataContext when one is set, else the view-model that the naming rule gives (Views.XView to ViewModels.XViewModel),
 // from IoC.

@@ -1,4 +1,4 @@
-// Plain stand-in for the Countly analytics SDK, which no registry here serves: it holds only the members that
+// Plain stand-in for the Countly analytics SDK: it holds only the members that
 // Analytics.cs (the tray program) and Common's Analytic.cs call, and sends nothing anywhere.
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
-// Plain stand-in for the Facebook SDK (sign-in), which no registry here serves: it holds only the members the WPF
+// Plain stand-in for the Facebook SDK (sign-in): it holds only the members the WPF
 // client's FacebookDialog calls. It reaches no network: the login address it gives is already the OAuth answer
-// (about:blank carrying a fresh access token and the dialog's state), and the Graph API's "me" is answered here with
+// (about:blank carrying a fresh access token and the dialog's state), and the Graph API's "me" is answered with
 // one account id for the run of the program, which the API stand-in takes as proof.
 using System;
 using System.Dynamic;

@@ -1,5 +1,4 @@
-// Small working replacement for the GrowthBook feature-flag SDK (growthbook-c-sharp, 0.x API shape), which no
-// registry here serves: only the members Core's FeatureRepository calls. A feature's value is the first rule whose
+// Small working replacement for the GrowthBook feature-flag SDK (growthbook-c-sharp, 0.x API shape): only the members Core's FeatureRepository calls. A feature's value is the first rule whose
 // condition matches the attributes and that forces a value, else its default value; a value is "on" unless it is
 // null, "", "0" or false; GetFeatureValue gives the value only when it is on, else the fallback.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Plain stand-in for hgwin, the native sharing engine, which no registry here serves: it holds only the members
+// Plain stand-in for hgwin, the native sharing engine: it holds only the members
 // the tray program's Platform.cs and Worker.cs call, and shares nothing.
 namespace hgwin
 {

@@ -26,7 +26,10 @@ namespace Branerex.Tests
     public sealed class Client : IDisposable
     {
         public const string Password = "secret-password";
+        /// <summary>The account that the stand-in has earn through Sydevik.</summary>
+        public const string SydevikEmail = "sydevik@example.com";
 
+        public readonly int Port = new Uri(ConfigurationManager.AppSettings["ApiUri"]).Port;
         public readonly Server Server;
         public readonly Bootstrapper Bootstrapper = new Bootstrapper();
         public readonly Recorder Messages = new Recorder();
@@ -72,12 +75,11 @@ namespace Branerex.Tests
 
         public Client(params string[] badIps)
         {
-            var port = new Uri(ConfigurationManager.AppSettings["ApiUri"]).Port;
-            Server = new Server(port, 0, badIps);
+            Server = new Server(Port, 0, badIps, new[] { SydevikEmail });
             Server.Start();
             NewSettingsFolder();
             // Sentry's DSN on this machine, as the stand-in's features give it.
-            new PresentationSettings().SentryDsnFeature = $"http://public@127.0.0.1:{port}/1";
+            new PresentationSettings().SentryDsnFeature = $"http://public@127.0.0.1:{Port}/1";
 
             Bootstrapper.Compose();
             IoC.Get<IEventAggregator>().SubscribeOnPublishedThread(Messages);
@@ -91,10 +93,10 @@ namespace Branerex.Tests
             Until(() => Terms.CanAccept);
         }
 
-        /// <summary>Starts and signs up a new account through the service; gives its e-mail address.</summary>
-        public async Task<string> SignUpAsync(string coupon = null)
+        /// <summary>Starts and signs up an account (by default a new address) through the service; gives its e-mail address.</summary>
+        public async Task<string> SignUpAsync(string coupon = null, string email = null)
         {
-            var email = Guid.NewGuid().ToString("N") + "@example.com";
+            email = email ?? Guid.NewGuid().ToString("N") + "@example.com";
             Start();
             await Service.SignUpAsync(email, Password, coupon, CancellationToken.None);
             return email;
@@ -112,10 +114,10 @@ namespace Branerex.Tests
             return email;
         }
 
-        /// <summary>Waits up to 20 s for a condition the view-models reach on other threads.</summary>
-        public static void Until(Func<bool> condition)
+        /// <summary>Waits up to 20 s, or the timeout given, for a condition the view-models reach on other threads.</summary>
+        public static void Until(Func<bool> condition, int timeout = 20)
         {
-            var end = DateTime.UtcNow.AddSeconds(20);
+            var end = DateTime.UtcNow.AddSeconds(timeout);
             while (!condition())
             {
                 if (DateTime.UtcNow > end)
@@ -158,11 +160,11 @@ namespace Branerex.Tests
             }
         }
 
-        /// <summary>The first message of type T that matches, waited for up to 20 s.</summary>
-        public T Wait<T>(Func<T, bool> match = null)
+        /// <summary>The first message of type T that matches, waited for up to 20 s or the timeout given.</summary>
+        public T Wait<T>(Func<T, bool> match = null, int timeout = 20)
         {
             T found = default;
-            Client.Until(() => (found = All.OfType<T>().FirstOrDefault(m => match == null || match(m))) != null);
+            Client.Until(() => (found = All.OfType<T>().FirstOrDefault(m => match == null || match(m))) != null, timeout);
             return found;
         }
     }

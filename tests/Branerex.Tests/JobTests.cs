@@ -144,6 +144,43 @@ namespace Branerex.Tests
         }
 
         [Fact]
+        public async Task An_expired_session_keeps_the_expired_screen()
+        {
+            using (var c = new Client())
+            {
+                await c.SignUpAsync();
+                Client.Until(() => c.DeviceStatus.Authorized);
+                c.Settings.Token = "expired";
+
+                c.Streaming.Toggle(None);
+
+                c.Messages.Wait<SelectExpired>();
+                Thread.Sleep(3000);
+                Assert.IsType<SelectExpired>(c.Messages.All.Last(m => m.GetType().Name.StartsWith("Select")));
+            }
+        }
+
+        [Fact]
+        public void Try_again_after_a_connection_error_refreshes_at_once()
+        {
+            using (var c = new Client())
+            {
+                c.Server.Dispose();
+                c.Shell.Initialize();
+                // Each of the start's attempts to register the device fails, 10 s apart.
+                c.Messages.Wait<SelectConnectionError>(timeout: 60);
+
+                using (var server = new ApiServer.Server(c.Port, 0, null))
+                {
+                    server.Start();
+                    c.Shell.Initialize();
+
+                    c.Messages.Wait<SelectTerms>(timeout: 10);
+                }
+            }
+        }
+
+        [Fact]
         public void A_network_the_service_refuses_shows_its_error_and_stops_sharing()
         {
             using (var c = new Client("127.0.0.1"))
@@ -248,8 +285,13 @@ namespace Branerex.Tests
             {
                 await c.SignUpAsync();
 
-                // The account earns in the Branerex wallet (jt_toggle true).
                 Client.Until(() => c.Wallets.Wallet == WalletStatus.Branerex);
+            }
+            using (var c = new Client())
+            {
+                await c.SignUpAsync(email: Client.SydevikEmail);
+
+                Client.Until(() => c.Wallets.Wallet == WalletStatus.Sydevik);
             }
         }
 
@@ -260,7 +302,8 @@ namespace Branerex.Tests
             {
                 c.Start();
 
-                Assert.Equal("https://www.vendor.example/privacy-policy/", c.SettingsPage.GetUrl(ExternalLinkSlug.PrivacyPolicy));
+                // The served address, not the built-in one.
+                Client.Until(() => c.SettingsPage.GetUrl(ExternalLinkSlug.PrivacyPolicy) == "https://www.vendor.example/legal/privacy-policy/");
                 Assert.Equal(string.Empty, c.SettingsPage.GetUrl("no_such_link"));
             }
         }

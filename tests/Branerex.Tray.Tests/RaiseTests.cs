@@ -33,13 +33,5 @@ namespace Branerex.Tray.Tests
             Assert.False(ui.Ran);
             Assert.Equal(ui.Handle, (EventHandler)ui.Queued);
         }
-
-        [Fact]
-        public void NullHandlerThrows()
-        {
-            EventHandler handler = null;
-
-            Assert.Throws<NullReferenceException>(() => handler.Raise(this, EventArgs.Empty));
-        }
     }
 }

@@ -97,17 +97,11 @@ namespace Branerex.Views {
         }
 
         /// <summary>
-        /// The error tabs retry as the main window does on refresh: the service starts over.
+        /// The error tabs retry as the main window does on refresh: the service starts over and
+        /// refreshes at once.
         /// </summary>
         private void HandleRefreshClick(object sender, RoutedEventArgs e) {
             IoC.Get<MainViewModel>().Initialize();
-        }
-
-        /// <summary>
-        /// The expired session leads to log in, as the account panel's login does.
-        /// </summary>
-        private void HandleSessionExpiredClick(object sender, RoutedEventArgs e) {
-            IoC.Get<DeviceAccountViewModel>().Login(Cancellation);
         }
     }
 }

@@ -83,6 +83,14 @@ namespace Branerex.Views
             _viewModel?.Open();
         }
 
+        /// <summary>
+        /// The expired session leads to log in, as the account panel's login does.
+        /// </summary>
+        private void HandleSessionExpiredClick(object sender, RoutedEventArgs e)
+        {
+            IoC.Get<DeviceAccountViewModel>().Login(Cancellation);
+        }
+
         private void HandleQuitClick(object sender, RoutedEventArgs e)
         {
             Tray.TrayPopupResolved.IsOpen = false;

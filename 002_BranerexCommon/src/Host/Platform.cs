@@ -15,7 +15,7 @@ namespace Branerex.Common.Host
         /// A searcher is created inside the callers' try blocks on every property read, so a host
         /// without WMI gives empty values; results are not cached.
         /// </summary>
-        private static ManagementObjectSearcher _searcher => new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
+        private static ManagementObjectSearcher CreateSearcher() => new ManagementObjectSearcher("root\\CIMV2", "SELECT * FROM Win32_ComputerSystemProduct");
 
         private readonly string _id;
 
@@ -61,7 +61,7 @@ namespace Branerex.Common.Host
             {
                 // Only the first product row is used; with no rows, or on any error, an empty
                 // string is returned.
-                foreach (var product in _searcher.Get())
+                foreach (var product in CreateSearcher().Get())
                 {
                     result = product["Vendor"].ToString();
                     break;
@@ -75,7 +75,7 @@ namespace Branerex.Common.Host
             var result = string.Empty;
             try
             {
-                foreach (var product in _searcher.Get())
+                foreach (var product in CreateSearcher().Get())
                 {
                     result = product["Version"].ToString();
                     break;

@@ -134,7 +134,7 @@ public class Terms : ITerms, IPublisher<TermsMessage>, IPublisher<TermsTextMessa
 
     /// <summary>
     /// A different Vid or an empty cache always counts as a change, even if the acceptance flag is
-    /// the same.
+    /// the same; so does a change of the current terms version, such as an updated version accepted.
     /// </summary>
     private bool IsConsentChanged(IdData id, TosData status) =>
         _id == null || _id.Vid != id.Vid || _status == null || _status.Accepted != status.Accepted
