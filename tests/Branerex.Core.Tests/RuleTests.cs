@@ -80,13 +80,14 @@ namespace Branerex.Core.Tests
             });
 
             timer.Start();
-            while (ticks.Count < 3)
+            for (var i = 0; i < 200 && ticks.Count < 3; i++)
                 await Task.Delay(50);
             await timer.StopAsync(CancellationToken.None);
             var count = ticks.Count;
             await Task.Delay(400);
 
             Assert.Equal(count, ticks.Count);
+            Assert.True(count >= 3, $"{count} ticks in 10 s");
             Assert.All(ticks.Zip(ticks.Skip(1), (a, b) => b - a), gap => Assert.True(gap >= 140, $"gap of {gap} ms"));
         }
     }
