@@ -55,9 +55,9 @@ namespace Branerex.Core {
 
 		private static string HashMD5(string input) {
 			using (var md5 = MD5.Create()) {
-				// Characters outside ASCII are encoded as '?' before hashing, so ids differing
-				// only in such characters give the same hash.
-				var inputBytes = Encoding.ASCII.GetBytes(input);
+				// The id is hashed as UTF-8, so ids differing only in characters outside ASCII get
+				// different hashes.
+				var inputBytes = Encoding.UTF8.GetBytes(input);
 				var hashBytes = md5.ComputeHash(inputBytes);
 
 				var sb = new StringBuilder();

@@ -7,16 +7,22 @@ using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
+using Branerex.Common.Analytics;
 using Branerex.Common.Host;
+using Branerex.Common.Loggers;
 using Branerex.Common.Serializers;
 using Branerex.Common.Timers;
 using Branerex.Core.Exceptions;
 using Branerex.Core.Providers.Net;
+using Branerex.Proxies;
 using Xunit;
 
 namespace Branerex.Core.Tests
 {
-    /// <summary>The rules the jobs rest on: how NetClient maps replies to exceptions, and the refresh timer.</summary>
+    /// <summary>
+    /// The rules the jobs rest on: how NetClient maps replies to exceptions, the refresh timer, the analytics
+    /// reports and the hashed user id of the links.
+    /// </summary>
     public class RuleTests
     {
         static RuleTests()
@@ -65,6 +71,24 @@ namespace Branerex.Core.Tests
             var e = await Assert.ThrowsAnyAsync<Exception>(() => client.SendCouponsCodeAsync("WELCOME5", CancellationToken.None));
 
             Assert.IsType(expected, e);
+        }
+
+        [Fact]
+        public async Task Analytic_reports_an_event_with_a_null_value()
+        {
+            using (var analytic = new Analytic(new Logger(new ProcessEnvironment()), new Proxy()))
+            {
+                Assert.True(await analytic.ReportEvent("Coupon", new { Code = (string)null }));
+            }
+        }
+
+        [Fact]
+        public void UriEnricher_gives_ids_that_differ_outside_ASCII_different_hashes()
+        {
+            var enricher = new UriEnricher(null, null);
+
+            Assert.NotEqual(enricher.EnrichUriWithHashedId("https://kit.example/", "Jos\u00e9"),
+                enricher.EnrichUriWithHashedId("https://kit.example/", "Jos\u00e8"));
         }
 
         [Fact]

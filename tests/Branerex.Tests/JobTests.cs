@@ -1,9 +1,18 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Branerex.Common.Analytics;
+using Branerex.Common.Loggers;
+using Branerex.Core.FeatureFlags;
 using Branerex.Enums;
 using Branerex.Events.UI;
 using Branerex.Utilities.ExternalLinks;
+using Branerex.Validators;
+using Branerex.ViewModels;
+using Caliburn.Micro;
 using Xunit;
 
 namespace Branerex.Tests
@@ -42,6 +51,34 @@ namespace Branerex.Tests
             }
         }
 
+        /// <summary>Analytics that cannot reach its server.</summary>
+        private class OfflineAnalytic : IAnalytic
+        {
+            public void Close() { }
+            public void Init() { }
+            public Task<bool> ReportEvent(string name) => throw new HttpRequestException("offline");
+            public Task<bool> ReportEvent(string name, IDictionary<string, string> data) => throw new HttpRequestException("offline");
+            public Task<bool> ReportEvent(string name, object data) => throw new HttpRequestException("offline");
+            public Task<bool> ReportException(Exception exception, object data = null) => throw new HttpRequestException("offline");
+        }
+
+        [Fact]
+        public async Task Log_in_that_fails_while_analytics_is_offline_enables_the_form_again()
+        {
+            using (var c = new Client())
+            {
+                var email = await c.SignedOutAsync();
+                var features = IoC.Get<FeatureRepository>();
+                var login = new LoginViewModel(IoC.Get<IEventAggregator>(), c.Service, new EmailValidator(), new PasswordValidator(),
+                    new OfflineAnalytic(), IoC.Get<ILogger>(), features, features);
+                c.Server.Dispose();
+
+                login.Login(email, Client.Password, None);
+
+                Client.Until(() => login.Error == "whoops" && login.Active);
+            }
+        }
+
         [Fact]
         public void Sign_up_with_a_coupon_credits_the_bonus()
         {
@@ -53,6 +90,8 @@ namespace Branerex.Tests
 
                 Assert.True(c.Messages.Wait<DisplaySignupCompleted>().Succeeded);
                 Client.Until(() => c.WalletBranerex.Balance >= 5000m);
+                // The stand-in's minimum payout, in credits as the balance.
+                Assert.Equal(5000m, c.WalletBranerex.Limit);
                 Assert.Equal("new@example.com", c.SettingsPage.Email);
             }
         }

@@ -193,6 +193,29 @@ namespace Branerex.Tray.Tests
             }
         }
 
+        /// <summary>Answers every request as a gateway that failed, with the body given.</summary>
+        private class Gateway : HttpMessageHandler
+        {
+            private readonly string _body;
+
+            public Gateway(string body) => _body = body;
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+                Task.FromResult(new HttpResponseMessage(System.Net.HttpStatusCode.BadGateway) { Content = new StringContent(_body) });
+        }
+
+        [Theory]
+        [InlineData("")]
+        [InlineData("<html>502 Bad Gateway</html>")]
+        public async Task AnErrorWithoutAJsonBodyIsAnApiError(string body)
+        {
+            var netClient = new NetClient(new HttpClient(new Gateway(body)), new JsonSerializer());
+
+            var error = await Assert.ThrowsAsync<BranerexApiException>(() => netClient.SendCouponsCodeAsync("WELCOME5", None));
+
+            Assert.Equal(502, error.Type);
+        }
+
         [Fact]
         public async Task PingOnAnUnusableNetworkFails()
         {

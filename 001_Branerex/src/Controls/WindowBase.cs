@@ -69,6 +69,8 @@ namespace Branerex.Controls
 
             DisableParent();
 
+            // A result of an earlier run is not this run's choice.
+            _result = null;
             _frame = new DispatcherFrame();
 
             Display();
@@ -87,8 +89,13 @@ namespace Branerex.Controls
             // Returns to the caller first, so the blocking loop starts later on the dispatcher.
             await Task.Yield();
 
-            // Cancelling hides the window and so ends the loop; the registration is disposed once
-            // the loop returns.
+            // An already cancelled token shows nothing. Cancelling later hides the window and so
+            // ends the loop; the registration is disposed once the loop returns.
+            if (cancellationToken.IsCancellationRequested)
+            {
+                return null;
+            }
+
             using var _ = cancellationToken.Register(Conceal, true);
 
             return DisplayModal();

@@ -207,6 +207,10 @@ namespace Branerex.ViewModels
 			{
 				Error = e.Title;
 			}
+			catch (OperationCanceledException) when (cancellationToken.IsCancellationRequested)
+			{
+				// The caller's cancellation is no failure.
+			}
 			catch (RateLimitException)
 			{
 				// Error holds a key or the API title, not a finished message.

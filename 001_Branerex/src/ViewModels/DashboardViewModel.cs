@@ -47,6 +47,7 @@ namespace Branerex.ViewModels
         private bool _termsLoaded;
         private bool _loaded;
         private int _loadingDelay;
+        private int _signOuts;
 
 
         private string _text = string.Empty;
@@ -277,6 +278,7 @@ namespace Branerex.ViewModels
                 Text = string.Empty;
                 _termsAccepted = false;
                 _termsLoaded = false;
+                _signOuts++;
                 Loaded = false;
 
                 await _aggregator.PublishOnCurrentThreadAsync(new UpdateLoading { Loaded = Loaded })
@@ -348,9 +350,15 @@ namespace Branerex.ViewModels
         private async Task SetLoadedState(CancellationToken cancellationToken)
         {
             // If the token is cancelled, this throws before Loaded is set, so no UpdateLoading is
-            // sent. A delay of 0 continues at once, and -1 waits indefinitely.
+            // sent. A delay of 0 continues at once, and -1 waits indefinitely. A sign-out during
+            // the delay leaves Loaded as the sign-out set it.
+            var signOuts = _signOuts;
             await Task.Delay(TimeSpan.FromMilliseconds(LoadingDelay), cancellationToken);
-            
+            if (signOuts != _signOuts)
+            {
+                return;
+            }
+
             Loaded = true;
 
             await _aggregator.PublishOnCurrentThreadAsync(new UpdateLoading { Loaded = Loaded })

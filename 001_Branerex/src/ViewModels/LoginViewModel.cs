@@ -250,10 +250,18 @@ public class LoginViewModel : PropertyChangedBase, IDisposable, ISubscriber<Feat
         // stay set and nothing is sent.
         if (EmailError == EmailError.None && PasswordError == PasswordError.None)
         {
-            await LoginAsync(() => _service.LogInAsync(email, password, cancellationToken)).ConfigureAwait(false);
+            try
+            {
+                await LoginAsync(() => _service.LogInAsync(email, password, cancellationToken)).ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                // Only a report or publish in LoginAsync's catch blocks throws this far.
+                _logger.Error(ex);
+            }
         }
 
-        // Always reached, because LoginAsync catches every exception.
+        // Always reached, so the form is enabled again.
         EndLogin();
     }
 
@@ -272,8 +280,8 @@ public class LoginViewModel : PropertyChangedBase, IDisposable, ISubscriber<Feat
     }
 
     /// <summary>
-    /// Never throws. Specific exceptions are caught before the general one, and anything else,
-    /// including cancellation, ends as "whoops".
+    /// Throws only when a report or publish in a catch block fails. Specific exceptions are
+    /// caught before the general one, and anything else, including cancellation, ends as "whoops".
     /// </summary>
     private async Task LoginAsync(Func<Task> operation)
     {

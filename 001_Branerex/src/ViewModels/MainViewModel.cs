@@ -303,8 +303,8 @@ namespace Branerex.ViewModels
         }
 
         /// <summary>
-        /// Cancellation is swallowed. Sharing and Allowed are not changed here; they follow the
-        /// WorkerMessage that comes back.
+        /// Cancellation is swallowed, and anything else reported and logged. Sharing and Allowed
+        /// are not changed here; they follow the WorkerMessage that comes back.
         /// </summary>
         public async void EnableSharing(CancellationToken cancellation)
         {
@@ -315,6 +315,11 @@ namespace Branerex.ViewModels
             catch (OperationCanceledException)
             {
                 // no op
+            }
+            catch (Exception ex)
+            {
+                await _analytics.ReportException(ex, new { Action = ReportAction.ToggleGathering }).ConfigureAwait(false);
+                _logger.Error(ex);
             }
         }
     }

@@ -181,9 +181,9 @@ namespace Branerex.ViewModels
             
             GatheringAllowed = message.Allowed;
 
-            // The first message is reported even without a change. Because || short-circuits, a
-            // change-triggered report does not use up that first-report flag.
-            if (report || !WasInitialGatheringStatusReported)
+            // The first message is reported even without a change. The first-report flag is read
+            // first, so a change-triggered first report uses it up too.
+            if (!WasInitialGatheringStatusReported || report)
             {
                 await _analytics.ReportEvent(ReportAction.ToggleGathering.ToString(), new { Allowed = GatheringAllowed }).ConfigureAwait(false);
             }
@@ -255,7 +255,7 @@ namespace Branerex.ViewModels
 
             _themeManager.CurrentTheme = theme;
 
-            await _analytics.ReportEvent(ReportAction.ToggleTheme.ToString(), new { Allowed = GatheringAllowed }).ConfigureAwait(false);
+            await _analytics.ReportEvent(ReportAction.ToggleTheme.ToString(), new { Theme = theme }).ConfigureAwait(false);
         }
 
         private void InitiateLauncher()

@@ -175,14 +175,20 @@ namespace Branerex.ViewModels
                 // snapshot. Precedence: not eligible or not allowed gives Unavailable; otherwise
                 // not enabled gives Disabled; otherwise Active or Queued. For example, eligible,
                 // allowed, enabled and not active gives Queued.
-                this.Status = !this._eligible || !this._allowed
+                var status = !this._eligible || !this._allowed
                     ? StreamingStatus.Unavailable
                     : !this._enabled
                             ? StreamingStatus.Disabled
                             : this._active
                                 ? StreamingStatus.Active
                                 : StreamingStatus.Queued;
+
+                lock (this._statusGuard) { this._status = status; }
             }
+
+            // Notified after the lock is released: the notice may wait for the UI thread, which
+            // may be waiting for the lock.
+            this.NotifyOfPropertyChange(() => this.Status);
         }
 
         public async void Enable(CancellationToken cancellationToken)

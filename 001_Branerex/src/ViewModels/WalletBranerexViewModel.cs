@@ -104,9 +104,8 @@ namespace Branerex.ViewModels
             if (message.User.HasValue)
             {
                 this.Balance = message.User.Value.Item3.Amount;
-                // Balance takes Item3's amount, and Limit takes Item2's Worth converted to
-                // decimal.
-                this.Limit = (decimal)message.User.Value.Item2.Worth;
+                // Balance takes Item3's amount, and Limit Item2's amount, the minimum payout.
+                this.Limit = message.User.Value.Item2.Amount;
 
                 // Ratio of Item3's amount to Item2's amount, computed before conversion to double.
                 // For example, 500 / 2000 gives 0.25.

@@ -178,6 +178,7 @@ namespace Branerex.ViewModels
          */
         public void Receive(TermsMessage message)
         {
+            using var _ = _mutex.Lock();
             _termsAccepted = message.Accepted;
         }
 

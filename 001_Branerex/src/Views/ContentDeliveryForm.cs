@@ -71,14 +71,17 @@ namespace Branerex.Views
         }
 
         /// <summary>
-        /// Cancelling keeps the instance alive for reuse. Closing this way raises no
-        /// StreamingSelected.
+        /// A user's close is cancelled, which keeps the instance alive for reuse; an exit or
+        /// shutdown closes it. Closing raises no StreamingSelected.
         /// </summary>
         private void ContentDeliveryForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            e.Cancel = true;
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
 
-            Hide();
+                Hide();
+            }
         }
 
         private void Link_Tou_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -305,6 +305,7 @@ namespace Branerex.Views
             Input_Password.Text = string.Empty;
             Input_Password.ForeColor = Color.Black;
             Input_Password.PasswordChar = HideChar;
+            _showPwd = true;
         }
 
         private void ClearGiftcodeInput()
@@ -881,7 +882,8 @@ namespace Branerex.Views
 
         /// <summary>
         /// Does nothing while the placeholder is shown, so the placeholder never becomes masked.
-        /// The flag flips after each click, so clicks alternate between unmasked and masked.
+        /// Clearing the field masks it and sets the flag, so the first click unmasks; the flag
+        /// flips after each click, so clicks alternate between unmasked and masked.
         /// </summary>
         private void Img_Eye_Click(object sender, EventArgs e)
         {

@@ -106,6 +106,9 @@ namespace Branerex.Common.Analytics
         }
         private void UpdateSession(object sender, EventArgs eventArgs)
         {
+            // An ended session gets no updates; a later Init begins a new one.
+            if (!_active)
+                return;
             // The nominal 120 seconds is always reported, never measured time.
             var elapsedTime = (int)_sessionInterval.TotalSeconds;
             Task.Run(() => Countly.Instance.SessionUpdate(elapsedTime)).GetAwaiter().GetResult();
@@ -139,7 +142,7 @@ namespace Branerex.Common.Analytics
         }
         /// <summary>
         /// Turns each property into a name and string pair. For example, new { Mode = 2 } gives
-        /// "Mode" → "2". Null data gives null.
+        /// "Mode" → "2". Null data gives null, and a null value a null string.
         /// </summary>
         private static IDictionary<string, string> Parse(object data)
         {
@@ -150,7 +153,7 @@ namespace Branerex.Common.Analytics
                 foreach (PropertyDescriptor pd in TypeDescriptor.GetProperties(data))
                 {
                     var value = pd.GetValue(data);
-                    parsed.Add(pd.Name, value.ToString());
+                    parsed.Add(pd.Name, value?.ToString());
                 }
             }
             return parsed;

@@ -61,10 +61,14 @@ namespace Branerex.Common.Host
             {
                 // Only the first product row is used; with no rows, or on any error, an empty
                 // string is returned.
-                foreach (var product in CreateSearcher().Get())
+                using (var products = CreateSearcher().Get())
                 {
-                    result = product["Vendor"].ToString();
-                    break;
+                    foreach (var product in products)
+                    {
+                        using (product)
+                            result = product["Vendor"].ToString();
+                        break;
+                    }
                 }
             }
             catch { }
@@ -75,10 +79,14 @@ namespace Branerex.Common.Host
             var result = string.Empty;
             try
             {
-                foreach (var product in CreateSearcher().Get())
+                using (var products = CreateSearcher().Get())
                 {
-                    result = product["Version"].ToString();
-                    break;
+                    foreach (var product in products)
+                    {
+                        using (product)
+                            result = product["Version"].ToString();
+                        break;
+                    }
                 }
             }
             catch { }

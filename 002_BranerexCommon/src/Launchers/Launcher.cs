@@ -9,9 +9,9 @@ namespace Branerex.Common.Launchers
         {
             get
             {
-                // OpenSubKey returns null when the Run key is missing, which would throw here.
+                // OpenSubKey returns null when the Run key is missing: then launching is off.
                 using (var startupKey = Registry.CurrentUser.OpenSubKey(_key))
-                    return (startupKey.GetValue(_name) as string == _path);
+                    return (startupKey?.GetValue(_name) as string == _path);
             }
             set
             {
@@ -28,12 +28,12 @@ namespace Branerex.Common.Launchers
         public void Disable()
         {
             using (var startupKey = Registry.CurrentUser.OpenSubKey(_key, true))
-                if (startupKey.GetValue(_name) as string == _path)
+                if (startupKey?.GetValue(_name) as string == _path)
                     startupKey.DeleteValue(_name);
         }
         public void Enable()
         {
-            using (var startupKey = Registry.CurrentUser.OpenSubKey(_key, true))
+            using (var startupKey = Registry.CurrentUser.CreateSubKey(_key, true))
                 if (startupKey.GetValue(_name) as string != _path)
                     startupKey.SetValue(_name, _path);
         }

@@ -336,8 +336,6 @@ namespace Branerex.Core.Components
 
         private bool SetProxyMode(ProxyMode mode)
         {
-            _proxy.SetMode(_mode);
-
             var changed = false;
 
             try

@@ -29,11 +29,12 @@ namespace Branerex.Controls.Dialogs
         }
 
         /// <summary>
-        /// Closing the window without picking counts as leaving, so Result is false.
+        /// Closing the window without picking counts as leaving, so Result is false; a choice
+        /// already made stays.
         /// </summary>
         private void HandleClosing(object sender, CancelEventArgs e)
         {
-            this.Result = false;
+            this.Result ??= false;
         }
 
         #endregion

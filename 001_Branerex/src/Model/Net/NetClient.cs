@@ -43,8 +43,8 @@ namespace Branerex.Model.Net
 
     public async Task<ResponseDTO<SingleEntityDTO, CouponDTO>> SendCouponsCodeAsync(string code, CancellationToken cancellationToken)
     {
-      // The code is appended unescaped, so characters such as '/' or '?' change the path.
-      var request = new HttpRequestMessage(HttpMethod.Get, "api/v1/coupons/" + code);
+      // The code is escaped, so characters such as '/' or '?' stay part of it.
+      var request = new HttpRequestMessage(HttpMethod.Get, "api/v1/coupons/" + Uri.EscapeDataString(code));
       var response = await SendAsync(request, cancellationToken).ConfigureAwait(false);
 
       return await Decode<ResponseDTO<SingleEntityDTO, CouponDTO>>(response.Content).ConfigureAwait(false);
@@ -228,9 +228,17 @@ namespace Branerex.Model.Net
     {
       if (!response.IsSuccessStatusCode)
       {
-        // If the error body is empty or not JSON, error is null and the title checks throw
-        // NullReferenceException instead of an API exception.
-        var error = await Decode<ErrorDTO>(response.Content).ConfigureAwait(false);
+        // An error body that is empty or not JSON, such as a gateway's page, gives an error of
+        // the status alone.
+        ErrorDTO error = null;
+        try
+        {
+          error = await Decode<ErrorDTO>(response.Content).ConfigureAwait(false);
+        }
+        catch (Newtonsoft.Json.JsonException)
+        {
+        }
+        error ??= new ErrorDTO { type = (int)response.StatusCode, details = response.ReasonPhrase };
 
         // These two titles get their own exception types so that callers can react differently;
         // any other error becomes the generic API exception.

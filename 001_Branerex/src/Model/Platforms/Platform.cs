@@ -39,10 +39,14 @@ namespace Branerex.Model.Platforms
       {
         // Only the first product entry is used. Any WMI failure or missing property yields an
         // empty string, so platform info never blocks a request.
-        foreach (ManagementObject managementObject in CreateSearcher().Get())
+        using (var managementObjects = CreateSearcher().Get())
         {
-          result = managementObject["Vendor"].ToString();
-          break;
+          foreach (ManagementObject managementObject in managementObjects)
+          {
+            using (managementObject)
+              result = managementObject["Vendor"].ToString();
+            break;
+          }
         }
       }
       catch
@@ -59,10 +63,14 @@ namespace Branerex.Model.Platforms
 
       try
       {
-        foreach (ManagementObject managementObject in CreateSearcher().Get())
+        using (var managementObjects = CreateSearcher().Get())
         {
-          result = managementObject["Version"].ToString();
-          break;
+          foreach (ManagementObject managementObject in managementObjects)
+          {
+            using (managementObject)
+              result = managementObject["Version"].ToString();
+            break;
+          }
         }
       }
       catch

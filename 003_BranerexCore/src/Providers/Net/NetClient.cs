@@ -51,7 +51,7 @@ public class NetClient : INetClient
         await SendQueryAsync<ResponseDTO<SingleEntityDTO, CouponDTO>>
         (
             HttpMethod.Get,
-            $"api/v1/coupons/{code}",
+            $"api/v1/coupons/{Uri.EscapeDataString(code)}",
             cancellationToken,
             request => { }
         )
