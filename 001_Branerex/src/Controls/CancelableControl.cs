@@ -37,8 +37,9 @@ namespace Branerex.Controls
 
         private void HandleIsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
         {
-        	// Cancel the previous period first, so work tied to the old token stops.
+        	// Cancel the previous period first, so work tied to the old token stops, then release it.
         	_cts?.Cancel();
+        	_cts?.Dispose();
 
 	        _cts = IsVisible 
 		        ? new CancellationTokenSource()
