@@ -6,7 +6,7 @@ namespace Branerex.Controls;
 
 public partial class SocialControl : UserControl
 {
-    public static readonly DependencyProperty AuthenticationMethodProperty = DependencyProperty.Register("AuthenticationMethod", typeof(AuthenticationMethod), typeof(SocialControl), new PropertyMetadata(AuthenticationMethod.None));
+    public static readonly DependencyProperty AuthenticationMethodProperty = DependencyProperty.Register(nameof(AuthenticationMethod), typeof(AuthenticationMethod), typeof(SocialControl), new PropertyMetadata(AuthenticationMethod.None));
 
     private readonly object _guard = new();
 

@@ -12,13 +12,13 @@ public partial class WelcomePanelsControl : UserControl
     {
         InitializeComponent();
 
-        this._tabs = new Dictionary<string, TabItem>
+        _tabs = new Dictionary<string, TabItem>
         {
-            { "Earn", this.EarnTab },
-            { "Employ", this.EmployTab },
-            { "Make", this.MakeTab },
-            { "Refer", this.ReferTab },
-            { "Find", this.FindTab }
+            { "Earn", EarnTab },
+            { "Employ", EmployTab },
+            { "Make", MakeTab },
+            { "Refer", ReferTab },
+            { "Find", FindTab }
         };
     }
 
@@ -40,9 +40,9 @@ public partial class WelcomePanelsControl : UserControl
     /// </summary>
     private void HandlePreviousClick(object sender, System.Windows.RoutedEventArgs e)
     {
-        this.IntroductionPanel.SelectedIndex = this.IntroductionPanel.SelectedIndex == 0 ?
-            this.IntroductionPanel.Items.Count - 1 :
-            this.IntroductionPanel.SelectedIndex - 1;
+        IntroductionPanel.SelectedIndex = IntroductionPanel.SelectedIndex == 0 ?
+            IntroductionPanel.Items.Count - 1 :
+            IntroductionPanel.SelectedIndex - 1;
     }
 
     /// <summary>
@@ -50,8 +50,8 @@ public partial class WelcomePanelsControl : UserControl
     /// </summary>
     private void HandleNextClick(object sender, System.Windows.RoutedEventArgs e)
     {
-        this.IntroductionPanel.SelectedIndex = this.IntroductionPanel.SelectedIndex == this.IntroductionPanel.Items.Count - 1 ?
+        IntroductionPanel.SelectedIndex = IntroductionPanel.SelectedIndex == IntroductionPanel.Items.Count - 1 ?
             0 :
-            this.IntroductionPanel.SelectedIndex + 1;
+            IntroductionPanel.SelectedIndex + 1;
     }
 }

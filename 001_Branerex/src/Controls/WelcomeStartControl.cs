@@ -58,11 +58,11 @@ public partial class WelcomeStartControl : UserControl
 
     private void HandleButtonClick(object sender, RoutedEventArgs e)
     {
-        this.Earn.IsEnabled = true;
-        this.Employ.IsEnabled = true;
-        this.Make.IsEnabled = true;
-        this.Refer.IsEnabled = true;
-        this.Find.IsEnabled = true;
+        Earn.IsEnabled = true;
+        Employ.IsEnabled = true;
+        Make.IsEnabled = true;
+        Refer.IsEnabled = true;
+        Find.IsEnabled = true;
         ((Button)sender).IsEnabled = false;
     }
 }

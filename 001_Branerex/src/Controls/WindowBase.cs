@@ -46,7 +46,7 @@ namespace Branerex.Controls
         public void Conceal()
         {
             ShowActivated = false;
-            _ = Visibility = Visibility.Hidden;
+            Visibility = Visibility.Hidden;
         }
 
         public void Display()
@@ -55,7 +55,7 @@ namespace Branerex.Controls
 
             ShowActivated = false;
             Show();
-            _ = WindowState = WindowState.Normal;
+            WindowState = WindowState.Normal;
             _ = Activate();
         }
 
@@ -159,11 +159,11 @@ namespace Branerex.Controls
             try
             {
                 var hwnd = new WindowInteropHelper(this).Handle;
-                var value = theme == ThemeType.Dark;
+                var useDarkMode = theme == ThemeType.Dark;
 
                 // A failing HRESULT is thrown and ignored; the theme value stays stored either
                 // way.
-                Marshal.ThrowExceptionForHR(DwmSetWindowAttribute(hwnd, WindowAttribute.ImmersiveDarkMode, ref value, Marshal.SizeOf(value)));
+                Marshal.ThrowExceptionForHR(DwmSetWindowAttribute(hwnd, WindowAttribute.ImmersiveDarkMode, ref useDarkMode, Marshal.SizeOf(useDarkMode)));
             }
             catch
             {
