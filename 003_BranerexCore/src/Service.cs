@@ -117,8 +117,8 @@ namespace Branerex.Core
         {
             // Flag values are in seconds. For example, 120 and 240 give the same 2–4 minute range
             // as the defaults.
-            int refreshIntervalMin = _featureRepository.GetValue<int>("win-balance-timer-interval-min");
-            int refreshIntervalMax = _featureRepository.GetValue<int>("win-balance-timer-interval-max");
+            int refreshIntervalMin = _featureRepository.GetValue<int>(FeatureKey.BalanceTimerIntervalMin);
+            int refreshIntervalMax = _featureRepository.GetValue<int>(FeatureKey.BalanceTimerIntervalMax);
 
             _refreshIntervalMin = TimeSpan.FromSeconds(refreshIntervalMin);
             _refreshIntervalMax = TimeSpan.FromSeconds(refreshIntervalMax);

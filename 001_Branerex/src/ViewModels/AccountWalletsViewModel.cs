@@ -50,7 +50,7 @@ namespace Branerex.ViewModels
             _userInfo.Subscribe(this);
             _features = features;
             _features.Subscribe(this);
-            SydevikBannerText = _featureRepository.GetValue<string>("win-jt-banner");
+            SydevikBannerText = _featureRepository.GetValue<string>(FeatureKey.JtBannerText);
         }
 
         protected virtual void Dispose(bool disposing)
@@ -153,7 +153,7 @@ namespace Branerex.ViewModels
 
         public void Receive(FeaturesMessage message)
         {
-            SydevikBannerText = _featureRepository.GetValue<string>("win-jt-banner");
+            SydevikBannerText = _featureRepository.GetValue<string>(FeatureKey.JtBannerText);
         }
 
         /// <summary>

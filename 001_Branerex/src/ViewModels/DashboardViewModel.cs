@@ -195,7 +195,7 @@ namespace Branerex.ViewModels
             _uriEnricher = uriEnricher;
             // The value is read here as well as on FeaturesMessage, so a delay is set even if
             // ShowDevice comes before any feature refresh.
-            LoadingDelay = _featuresRepository.GetValue<int>("win-loading-timer");
+            LoadingDelay = _featuresRepository.GetValue<int>(FeatureKey.LoadingDelay);
             _terms = terms;
             _terms.Subscribe(this);
             _termsText = termsText;
@@ -318,9 +318,9 @@ namespace Branerex.ViewModels
 
         public void Receive(FeaturesMessage message)
         {
-            LoadingDelay = _featuresRepository.GetValue<int>("win-loading-timer");
+            LoadingDelay = _featuresRepository.GetValue<int>(FeatureKey.LoadingDelay);
 
-            string url = _featuresRepository.GetValue<string>("announce-kit-url");
+            string url = _featuresRepository.GetValue<string>(FeatureKey.AnnounceKitUrl);
 
             // A null, empty or unchanged URL is skipped, so a feature refresh without the flag
             // keeps the current link and raises no notifications.

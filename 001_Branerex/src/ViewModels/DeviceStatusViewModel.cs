@@ -297,7 +297,7 @@ public class DeviceStatusViewModel : PropertyChangedBase, IDisposable, ISubscrib
     {
         // The message content is ignored. It only signals that flags changed, and the value is
         // read from the repository.
-        AnnounceKitEnabled = _featureRepository.IsEnabled("announce-kit");
+        AnnounceKitEnabled = _featureRepository.IsEnabled(FeatureKey.AnnounceKit);
     }
 
     #endregion

@@ -208,7 +208,7 @@ public class LoginViewModel : PropertyChangedBase, IDisposable, ISubscriber<Feat
     {
         // The message content is ignored. The mode is reread from the repository each time flags
         // change.
-        WebViewMode = _featureRepository.GetValue<WebViewMode>("win-webview-mode");
+        WebViewMode = _featureRepository.GetValue<WebViewMode>(FeatureKey.WebViewMode);
     }
 
     #endregion

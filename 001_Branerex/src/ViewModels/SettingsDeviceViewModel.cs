@@ -191,7 +191,7 @@ namespace Branerex.ViewModels
 
         public void Receive(FeaturesMessage message)
         {
-            DarkModeEnabled = _featureRepository.IsEnabled("win-dark-mode");
+            DarkModeEnabled = _featureRepository.IsEnabled(FeatureKey.DarkMode);
         }
 
         /// <summary>

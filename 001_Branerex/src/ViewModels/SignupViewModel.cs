@@ -156,7 +156,7 @@ namespace Branerex.ViewModels
         {
             // The message payload is ignored. The mode is re-read from the feature repository on
             // every features update.
-            this.WebViewMode = this._featureRepository.GetValue<WebViewMode>("win-webview-mode");
+            this.WebViewMode = this._featureRepository.GetValue<WebViewMode>(FeatureKey.WebViewMode);
         }
 
         public void ValidateEmail(string email)

@@ -40,7 +40,7 @@ namespace Branerex.Core.Components
             _settings = settings;
             _featureRepository = featureRepository;
             // The starting mode is read once here. Later changes arrive through Receive.
-            _mode = _featureRepository.GetValue<ProxyMode>("win-proxy-mode");
+            _mode = _featureRepository.GetValue<ProxyMode>(FeatureKey.ProxyMode);
             _features = features;
 
             // Subscribes last, after every field a FeaturesMessage handler reads has been
@@ -366,7 +366,7 @@ namespace Branerex.Core.Components
         /// </summary>
         public async void Receive(FeaturesMessage message)
         {
-            var mode = _featureRepository.GetValue<ProxyMode>("win-proxy-mode");
+            var mode = _featureRepository.GetValue<ProxyMode>(FeatureKey.ProxyMode);
 
             using (await _mutex.LockAsync(CancellationToken.None).ConfigureAwait(false))
             {

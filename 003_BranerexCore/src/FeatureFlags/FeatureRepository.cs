@@ -161,8 +161,8 @@ namespace Branerex.Core.FeatureFlags
 
         private void RestartLogger()
         {
-            string dsn = this.GetValue<string>("sentry-dsn");
-            float rate = this.GetValue<float>("sentry-sample-rate");
+            string dsn = GetValue<string>(FeatureKey.SentryDsn);
+            float rate = GetValue<float>(FeatureKey.SentrySampleRate);
 
             // The tolerance ignores tiny float differences; for example, 0.1 against 0.1005 does
             // not reinitialise.
@@ -191,7 +191,7 @@ namespace Branerex.Core.FeatureFlags
             // subscribers get a second message here as well as the one from SaveFeatures.
             _features.Publish(new FeaturesMessage());
 
-            int featureInterval = this.GetValue<int>("win-feature-update-interval");
+            int featureInterval = GetValue<int>(FeatureKey.FeatureUpdateInterval);
 
             UpdateFeaturesTimer(featureInterval);
         }
@@ -220,20 +220,20 @@ namespace Branerex.Core.FeatureFlags
 
             Dictionary<string, Feature> descriptions = new Dictionary<string, Feature>
             {
-                { "win-dark-mode", new Feature { DefaultValue = _settings.DarkModeFeature } },
-                { "win-feature-update-interval", new Feature { DefaultValue = _settings.FeatureUpdateIntervalFeature } },
-                { "win-proxy-mode", new Feature { DefaultValue = (int)_settings.ProxyModeFeature } },
-                { "win-jt-banner", new Feature { DefaultValue = _settings.JtBannerTextFeature } },
-                { "win-balance-timer-interval-min", new Feature { DefaultValue = _settings.BalanceTimerIntervalMinFeature } },
-                { "win-balance-timer-interval-max", new Feature { DefaultValue = _settings.BalanceTimerIntervalMaxFeature } },
-                { "sentry-dsn", new Feature { DefaultValue = _settings.SentryDsnFeature } },
-                { "sentry-sample-rate", new Feature { DefaultValue = _settings.SentrySampleRateFeature } },
-                { "coupon-description", new Feature { DefaultValue = JToken.FromObject(coupons) } },
-                { "win-webview-mode", new Feature { DefaultValue = (int)_settings.WebViewModeFeature } },
-                { "external-links", new Feature { DefaultValue = JToken.FromObject(links) } },
-                { "announce-kit", new Feature { DefaultValue = _settings.AnnounceKitFeature } },
-                { "announce-kit-url", new Feature { DefaultValue = _settings.AnnounceKitLinkFeature } },
-                { "win-loading-timer", new Feature { DefaultValue = _settings.LoadingDelayFeature } }
+                { FeatureKey.DarkMode, new Feature { DefaultValue = _settings.DarkModeFeature } },
+                { FeatureKey.FeatureUpdateInterval, new Feature { DefaultValue = _settings.FeatureUpdateIntervalFeature } },
+                { FeatureKey.ProxyMode, new Feature { DefaultValue = (int)_settings.ProxyModeFeature } },
+                { FeatureKey.JtBannerText, new Feature { DefaultValue = _settings.JtBannerTextFeature } },
+                { FeatureKey.BalanceTimerIntervalMin, new Feature { DefaultValue = _settings.BalanceTimerIntervalMinFeature } },
+                { FeatureKey.BalanceTimerIntervalMax, new Feature { DefaultValue = _settings.BalanceTimerIntervalMaxFeature } },
+                { FeatureKey.SentryDsn, new Feature { DefaultValue = _settings.SentryDsnFeature } },
+                { FeatureKey.SentrySampleRate, new Feature { DefaultValue = _settings.SentrySampleRateFeature } },
+                { FeatureKey.CouponDescriptions, new Feature { DefaultValue = JToken.FromObject(coupons) } },
+                { FeatureKey.WebViewMode, new Feature { DefaultValue = (int)_settings.WebViewModeFeature } },
+                { FeatureKey.ExternalLinks, new Feature { DefaultValue = JToken.FromObject(links) } },
+                { FeatureKey.AnnounceKit, new Feature { DefaultValue = _settings.AnnounceKitFeature } },
+                { FeatureKey.AnnounceKitUrl, new Feature { DefaultValue = _settings.AnnounceKitLinkFeature } },
+                { FeatureKey.LoadingDelay, new Feature { DefaultValue = _settings.LoadingDelayFeature } }
             };
 
             return descriptions;
@@ -242,22 +242,22 @@ namespace Branerex.Core.FeatureFlags
         private void SaveFeatures()
         {
             // Dark mode is read through IsOn, not as a stored value.
-            _settings.DarkModeFeature = IsEnabled("win-dark-mode");
-            _settings.FeatureUpdateIntervalFeature = this.GetValue<int>("win-feature-update-interval");
-            _settings.ProxyModeFeature = (ProxyMode)this.GetValue<int>("win-proxy-mode");
-            _settings.JtBannerTextFeature = this.GetValue<string>("win-jt-banner");
-            _settings.BalanceTimerIntervalMinFeature = this.GetValue<int>("win-balance-timer-interval-min");
-            _settings.BalanceTimerIntervalMaxFeature = this.GetValue<int>("win-balance-timer-interval-max");
-            _settings.SentryDsnFeature = this.GetValue<string>("sentry-dsn");
-            _settings.SentrySampleRateFeature = this.GetValue<float>("sentry-sample-rate");
-            var coupons = this.GetValue<Dictionary<string, string>>("coupon-description");
+            _settings.DarkModeFeature = IsEnabled(FeatureKey.DarkMode);
+            _settings.FeatureUpdateIntervalFeature = GetValue<int>(FeatureKey.FeatureUpdateInterval);
+            _settings.ProxyModeFeature = (ProxyMode)GetValue<int>(FeatureKey.ProxyMode);
+            _settings.JtBannerTextFeature = GetValue<string>(FeatureKey.JtBannerText);
+            _settings.BalanceTimerIntervalMinFeature = GetValue<int>(FeatureKey.BalanceTimerIntervalMin);
+            _settings.BalanceTimerIntervalMaxFeature = GetValue<int>(FeatureKey.BalanceTimerIntervalMax);
+            _settings.SentryDsnFeature = GetValue<string>(FeatureKey.SentryDsn);
+            _settings.SentrySampleRateFeature = GetValue<float>(FeatureKey.SentrySampleRate);
+            var coupons = GetValue<Dictionary<string, string>>(FeatureKey.CouponDescriptions);
             _settings.CouponDescriptionsFeature = _serializer.Serialize(coupons);
-            _settings.WebViewModeFeature = (WebViewMode)this.GetValue<int>("win-webview-mode");
-            var links = this.GetValue<Dictionary<string, string>>("external-links");
+            _settings.WebViewModeFeature = (WebViewMode)GetValue<int>(FeatureKey.WebViewMode);
+            var links = GetValue<Dictionary<string, string>>(FeatureKey.ExternalLinks);
             _settings.ExternalLinksFeature = _serializer.Serialize(links);
-            _settings.AnnounceKitFeature = this.GetValue<bool>("announce-kit");
-            _settings.AnnounceKitLinkFeature = this.GetValue<string>("announce-kit-url");
-            _settings.LoadingDelayFeature = this.GetValue<int>("win-loading-timer");
+            _settings.AnnounceKitFeature = GetValue<bool>(FeatureKey.AnnounceKit);
+            _settings.AnnounceKitLinkFeature = GetValue<string>(FeatureKey.AnnounceKitUrl);
+            _settings.LoadingDelayFeature = GetValue<int>(FeatureKey.LoadingDelay);
 
             // Subscribers are notified only after the settings hold the new values.
             _features.Publish(new FeaturesMessage());

@@ -79,7 +79,7 @@ namespace Branerex.Utilities.Coupons
             lock (_guard)
             {
                 // Use the remote record (shared)
-                var remote = _featureRepository.GetValue<Dictionary<string, string>>("coupon-description");
+                var remote = _featureRepository.GetValue<Dictionary<string, string>>(FeatureKey.CouponDescriptions);
                 if (remote != null)
                 {
                     // Replaced wholesale, not merged, so slugs absent remotely fall back to the

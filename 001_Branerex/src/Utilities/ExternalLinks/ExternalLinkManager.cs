@@ -80,7 +80,7 @@ namespace Branerex.Utilities.ExternalLinks
             lock (_guard)
             {
                 // Use the remote record (shared)
-                var remote = _featureRepository.GetValue<Dictionary<string, string>>("external-links");
+                var remote = _featureRepository.GetValue<Dictionary<string, string>>(FeatureKey.ExternalLinks);
                 if (remote != null)
                 {
                     // The whole table is replaced, not merged, so slugs absent from the remote
