@@ -81,7 +81,7 @@ namespace Branerex.Common.Host
         /// <summary>
         /// Type mask selecting the product type field for version verification.
         /// </summary>
-        private const uint VerProductType = 0x80;
+        private const uint VerProductType = (uint)TypeMask.ProductType;
 
         [DllImport("kernel32.dll")]
         [return: MarshalAs(UnmanagedType.Bool)]
@@ -197,8 +197,7 @@ namespace Branerex.Common.Host
             try
             {
                 var elevation = ElevationType.Unknown;
-                var result = GetTokenInformation(identity.Token, TokenInformationClass.TokenElevationType, tokenInformation, (uint)sizeTI, out uint sizeRead);
-                if (result)
+                if (GetTokenInformation(identity.Token, TokenInformationClass.TokenElevationType, tokenInformation, (uint)sizeTI, out _))
                 {
                     // Values outside the three known types leave the result Unknown.
                     var value = (TokenElevationType)Marshal.ReadInt32(tokenInformation);

@@ -26,10 +26,7 @@ namespace Branerex.Common.Updaters
             ILogger logger,
             IThreadingTimer timer)
         {
-            var location = Assembly.GetEntryAssembly().Location;
-            var path = Path.GetDirectoryName(location);
-            
-            _path = path;
+            _path = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             _logger = logger;
             _timer = timer;
             // This class does not own the timer. Dispose only unsubscribes, and nothing runs until
@@ -59,8 +56,7 @@ namespace Branerex.Common.Updaters
             {
                 // Every failure is caught here, so a missing executable or a failed start never
                 // escapes the timer callback.
-                var upgradable = Check();
-                if (upgradable)
+                if (Check())
                     Update();
             }
             catch (Exception ex)
