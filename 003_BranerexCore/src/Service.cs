@@ -26,7 +26,7 @@ namespace Branerex.Core
         private readonly IProvider _provider;
         private readonly IFeatureRepository _featureRepository;
         private readonly IPublisher<FeaturesMessage> _features;
-        private readonly IIdentifier _id;
+        private readonly IIdentifier _identifier;
         private readonly IInformation _info;
         private readonly IStreaming _streaming;
         private readonly ITerms _terms;
@@ -48,7 +48,7 @@ namespace Branerex.Core
         public Service(
             ILogger logger,
             IProvider provider,
-            IIdentifier id,
+            IIdentifier identifier,
             IInformation info,
             IStreaming streaming,
             ITerms terms,
@@ -64,7 +64,7 @@ namespace Branerex.Core
 
             _logger = logger;
             _provider = provider;
-            _id = id;
+            _identifier = identifier;
             _info = info;
             _streaming = streaming;
             _terms = terms;
@@ -128,7 +128,7 @@ namespace Branerex.Core
 
         public async Task LogInAsync(string email, string password, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new LoginData
             {
                 Email = email,
@@ -145,7 +145,7 @@ namespace Branerex.Core
 
         public async Task LogInFacebookAsync(string email, string subject, string token, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new OauthData
             {
                 Id = subject,
@@ -160,7 +160,7 @@ namespace Branerex.Core
 
         public async Task LogInGoogleAsync(string email, string subject, string token, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new OauthData
             {
                 Id = subject,
@@ -191,7 +191,7 @@ namespace Branerex.Core
 
         public async Task SignUpAsync(string email, string password, string coupon, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new SignupData
             {
                 Email = email,
@@ -207,7 +207,7 @@ namespace Branerex.Core
 
         public async Task SignUpFacebookAsync(string email, string subject, string token, string coupon, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new OauthData
             {
                 Coupon = coupon,
@@ -223,7 +223,7 @@ namespace Branerex.Core
 
         public async Task SignUpGoogleAsync(string email, string subject, string token, string coupon, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var data = new OauthData
             {
                 Coupon = coupon,
@@ -241,7 +241,7 @@ namespace Branerex.Core
         {
             try
             {
-                var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+                var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
                 var data = new StatusData { Enabled = enabled };
 
                 await _streaming.SaveStatusAsync(id, data, cancellationToken).ConfigureAwait(false);
@@ -259,14 +259,12 @@ namespace Branerex.Core
         {
             try
             {
-                var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+                var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
                 // Accepted is always true here. The caller's choice travels in Current.
                 var data = new TosData { Accepted = true, Current = accepted, Version = version };
                 // The update is sent only when the stored Vid matches the caller's vid. A mismatch
                 // returns without an error or event.
-                bool validVid = id.Vid == vid;
-
-                if (validVid)
+                if (id.Vid == vid)
                 {
                     await _terms.UpdateAsync(id, data, cancellationToken).ConfigureAwait(false);
 
@@ -311,9 +309,7 @@ namespace Branerex.Core
                 Code = code
             };
 
-            var id = await _provider.CheckCouponAsync(data, cancellationToken).ConfigureAwait(false);
-
-            return id;
+            return await _provider.CheckCouponAsync(data, cancellationToken).ConfigureAwait(false);
         }
 
         public async Task ResetPasswordAsync(string email, CancellationToken cancellationToken)
@@ -349,7 +345,7 @@ namespace Branerex.Core
 
             try
             {
-                var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+                var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
 
                 if (await _terms.VerifyAsync(id, cancellationToken).ConfigureAwait(false))
                 {
@@ -396,7 +392,7 @@ namespace Branerex.Core
         {
             try
             {
-                var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+                var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
 
                 if (await _terms.VerifyAsync(id, cancellationToken).ConfigureAwait(false))
                 {
@@ -444,14 +440,14 @@ namespace Branerex.Core
             await _refreshTimer.StopAsync(cancellationToken).ConfigureAwait(false);
             await _pingTimer.StopAsync(cancellationToken).ConfigureAwait(false);
             _worker.Disable();
-            _id.Clear();
+            _identifier.Clear();
             _streaming.Reset();
             _info.Clear();
         }
 
         private async Task ResetAsync(IdData id, string email, CancellationToken cancellationToken)
         {
-            _id.Save(id);
+            _identifier.Save(id);
             _info.Update(email);
             // Stopping and starting again restarts the refresh schedule for the identity just
             // saved.
@@ -463,7 +459,7 @@ namespace Branerex.Core
         {
             try
             {
-                var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+                var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
                 // Authorized only when both Vid and Token are non-empty. A loaded but anonymous
                 // identity publishes false.
                 var authorized = !string.IsNullOrEmpty(id.Vid) && !string.IsNullOrEmpty(id.Token);
@@ -490,7 +486,7 @@ namespace Branerex.Core
 
         public async Task ChangePasswordAsync(string currentPassword, string newPassword, CancellationToken cancellationToken)
         {
-            var id = await _id.LoadAsync(cancellationToken).ConfigureAwait(false);
+            var id = await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false);
             var changePassword = new ChangePasswordData
             {
                 Current = currentPassword,

@@ -33,7 +33,7 @@ public class Information : IInformation, IPublisher<CreditsMessage>, IPublisher<
         _userInfo.Publish(new() { Email = string.Empty });
         _credits.Publish(new()
         {
-            Device = ((0, 0, new CreditsData { Amount = default, Worth = 0 }), new CreditsData { Amount = default, Worth = 0 }),
+            Device = ((0, 0, new CreditsData { Amount = 0, Worth = 0 }), new CreditsData { Amount = 0, Worth = 0 }),
             User = null
         });
 
@@ -103,14 +103,11 @@ public class Information : IInformation, IPublisher<CreditsMessage>, IPublisher<
         // The same instant is passed as both range bounds, so the traffic covers a single point in
         // time rather than a span.
         var now = System.DateTime.UtcNow;
-        var requestTrafficTask = _provider.RequestDeviceTrafficAsync(id, now, now, cancellationToken).ConfigureAwait(false);
-        var traffic = await requestTrafficTask;
-        var requestDeviceCreditsTask = _provider.RequestDeviceCreditsAsync(id, cancellationToken).ConfigureAwait(false);
-        var device = await requestDeviceCreditsTask;
+        var traffic = await _provider.RequestDeviceTrafficAsync(id, now, now, cancellationToken).ConfigureAwait(false);
+        var device = await _provider.RequestDeviceCreditsAsync(id, cancellationToken).ConfigureAwait(false);
         // Whether the account has an Earning value is passed on as a flag to the user credits
         // request.
-        var requestUserCreditsTask = _provider.RequestUserCreditsAsync(id, info.Earning.HasValue, cancellationToken).ConfigureAwait(false);
-        var user = await requestUserCreditsTask;
+        var user = await _provider.RequestUserCreditsAsync(id, info.Earning.HasValue, cancellationToken).ConfigureAwait(false);
         _credits.Publish(new()
         {
             Device = ((traffic.Gathering, traffic.Streaming, new CreditsData { Amount = device.Today.Amount, Worth = device.Today.Worth }),
@@ -124,10 +121,8 @@ public class Information : IInformation, IPublisher<CreditsMessage>, IPublisher<
     private async Task LoadPassiveCreditsAsync(IdData id, CancellationToken cancellationToken)
     {
         var now = System.DateTime.UtcNow;
-        var requestTrafficTask = _provider.RequestDeviceTrafficAsync(id, now, now, cancellationToken).ConfigureAwait(false);
-        var traffic = await requestTrafficTask;
-        var requestDeviceCreditsTask = _provider.RequestDeviceCreditsAsync(id, cancellationToken).ConfigureAwait(false);
-        var device = await requestDeviceCreditsTask;
+        var traffic = await _provider.RequestDeviceTrafficAsync(id, now, now, cancellationToken).ConfigureAwait(false);
+        var device = await _provider.RequestDeviceCreditsAsync(id, cancellationToken).ConfigureAwait(false);
         _credits.Publish(new()
         {
             Device = ((traffic.Gathering, traffic.Streaming, new CreditsData { Amount = device.Today.Amount, Worth = device.Today.Worth }),

@@ -112,8 +112,7 @@ public class Terms : ITerms, IPublisher<TermsMessage>, IPublisher<TermsTextMessa
     {
         if (_text == null || _text.Version != version)
         {
-            var text = await _provider.RequestTosTextAsync(id, cancellationToken).ConfigureAwait(false);
-            _text = text;
+            _text = await _provider.RequestTosTextAsync(id, cancellationToken).ConfigureAwait(false);
         }
 
         // The fetched text can still carry a different version than the status; null is returned

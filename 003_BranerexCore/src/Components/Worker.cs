@@ -21,7 +21,7 @@ namespace Branerex.Core.Components
 
         private readonly Locker _mutex = new Locker();
         private readonly ILogger _logger;
-        private readonly IIdentifier _id;
+        private readonly IIdentifier _identifier;
         private readonly IProxy _proxy;
         private readonly IWorkerSettings _settings;
         private readonly IFeatureRepository _featureRepository;
@@ -32,10 +32,10 @@ namespace Branerex.Core.Components
         private bool _started;
         private ProxyMode _mode;
 
-        public Worker(ILogger logger, IIdentifier id, IProxy proxy, IWorkerSettings settings, IFeatureRepository featureRepository, IPublisher<FeaturesMessage> features)
+        public Worker(ILogger logger, IIdentifier identifier, IProxy proxy, IWorkerSettings settings, IFeatureRepository featureRepository, IPublisher<FeaturesMessage> features)
         {
             _logger = logger;
-            _id = id;
+            _identifier = identifier;
             _proxy = proxy;
             _settings = settings;
             _featureRepository = featureRepository;
@@ -277,7 +277,7 @@ namespace Branerex.Core.Components
             {
                 if (!_started)
                 {
-                    var vid = (await _id.LoadAsync(cancellationToken).ConfigureAwait(false)).Vid;
+                    var vid = (await _identifier.LoadAsync(cancellationToken).ConfigureAwait(false)).Vid;
 
                     _proxy.Start(vid);
                     _logger.Debug($"Proxy started");

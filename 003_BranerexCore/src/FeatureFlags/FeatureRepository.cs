@@ -71,14 +71,12 @@ namespace Branerex.Core.FeatureFlags
 
             _gb = new GrowthBook.GrowthBook(context);
 
-            JObject attributes = new JObject
+            _gb.Attributes = new JObject
             {
                 { "deviceId", _proxy.Id },
                 { "os", "windows" },
                 { "app", "branerex" }
             };
-
-            _gb.Attributes = attributes;
 
             // The timer starts last, because its callback reads _gb, which is assigned above.
             _featuresTimer.Start();
@@ -191,9 +189,7 @@ namespace Branerex.Core.FeatureFlags
             // subscribers get a second message here as well as the one from SaveFeatures.
             _features.Publish(new FeaturesMessage());
 
-            int featureInterval = GetValue<int>(FeatureKey.FeatureUpdateInterval);
-
-            UpdateFeaturesTimer(featureInterval);
+            UpdateFeaturesTimer(GetValue<int>(FeatureKey.FeatureUpdateInterval));
         }
 
         private void UpdateFeaturesTimer(int seconds)
@@ -218,7 +214,7 @@ namespace Branerex.Core.FeatureFlags
             Dictionary<string, string> coupons = _serializer.Deserialize<Dictionary<string, string>>(_settings.CouponDescriptionsFeature) ?? new Dictionary<string, string>();
             Dictionary<string, string> links = _serializer.Deserialize<Dictionary<string, string>>(_settings.ExternalLinksFeature) ?? new Dictionary<string, string>();
 
-            Dictionary<string, Feature> descriptions = new Dictionary<string, Feature>
+            return new Dictionary<string, Feature>
             {
                 { FeatureKey.DarkMode, new Feature { DefaultValue = _settings.DarkModeFeature } },
                 { FeatureKey.FeatureUpdateInterval, new Feature { DefaultValue = _settings.FeatureUpdateIntervalFeature } },
@@ -235,8 +231,6 @@ namespace Branerex.Core.FeatureFlags
                 { FeatureKey.AnnounceKitUrl, new Feature { DefaultValue = _settings.AnnounceKitLinkFeature } },
                 { FeatureKey.LoadingDelay, new Feature { DefaultValue = _settings.LoadingDelayFeature } }
             };
-
-            return descriptions;
         }
 
         private void SaveFeatures()

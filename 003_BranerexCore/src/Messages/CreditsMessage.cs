@@ -10,10 +10,10 @@ namespace Branerex.Core.Messages
         /// </summary>
         public (
             (
-                long Active,
-                long Total,
-                CreditsData Realtime),
-            CreditsData Payout)
+                long Gathering,
+                long Streaming,
+                CreditsData Today),
+            CreditsData Total)
             Device
         { get; set; }
         /// <summary>

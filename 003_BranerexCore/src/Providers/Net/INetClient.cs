@@ -6,7 +6,6 @@ using Branerex.Core.Providers.Net.Requests;
 using Branerex.Core.Providers.Net.Responses;
 using Branerex.Core.Providers.Net.Responses.Data;
 using Branerex.Core.Providers.Net.Responses.Meta;
-using AccessTokenDTO = Branerex.Core.Providers.Net.Responses.Data.AccessTokenDTO;
 
 namespace Branerex.Core.Providers.Net
 {

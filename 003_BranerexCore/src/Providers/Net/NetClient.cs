@@ -466,17 +466,17 @@ public class NetClient : INetClient
 
     private void Identify(HttpRequestMessage request, string uid, PlatformDTO platform)
     {
-        var serializer = _serializer.Serialize(platform);
+        var json = _serializer.Serialize(platform);
 
         // The platform JSON is sent Base64-encoded from UTF-8 bytes. This keeps the header value
         // ASCII even when the JSON holds non-ASCII text or characters that are invalid in a
         // header.
-        serializer = Convert.ToBase64String(Encoding.UTF8.GetBytes(serializer));
+        var encoded = Convert.ToBase64String(Encoding.UTF8.GetBytes(json));
 
         // Headers.Add validates the value, so a uid that is not a legal header value throws here,
         // before anything is sent.
         request.Headers.Add("x-uid", uid);
-        request.Headers.Add("x-platform", serializer);
+        request.Headers.Add("x-platform", encoded);
     }
 
     private async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
