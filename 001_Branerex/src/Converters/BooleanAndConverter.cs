@@ -13,12 +13,8 @@ namespace Branerex.Converters
         {
             foreach (object value in values)
             {
-                if (value is bool)
-                {
-                    bool boolValue = (bool)value;
-                    if (!boolValue)
-                        return false;
-                }
+                if (value is false)
+                    return false;
             }
             return true;
         }

@@ -72,8 +72,8 @@ namespace Branerex.Model {
             _ = Interlocked.Exchange(ref _updateStreamingStatus, 1);
 
             OnAuthorizationChanged(new AuthorizationChangedEventArgs { Authorized = false });
-            OnUserInfoChanged(new Events.UserInfoChangedEventArgs { Email = string.Empty });
-            OnCreditsChanged(new Events.CreditsChangedEventArgs {
+            OnUserInfoChanged(new UserInfoChangedEventArgs { Email = string.Empty });
+            OnCreditsChanged(new CreditsChangedEventArgs {
                 Total = decimal.Zero, Today = decimal.Zero,
                 TodayGathering = 0, TodayStreaming = 0,
                 Notify = false
@@ -230,7 +230,7 @@ namespace Branerex.Model {
             // successful one after startup or login.
             var notify = Interlocked.Exchange(ref _notifyActiveCredits, 0) == 1;
 
-            OnCreditsChanged(new Events.CreditsChangedEventArgs {
+            OnCreditsChanged(new CreditsChangedEventArgs {
                 Total = data.Total,
                 Today = data.Today,
                 TodayGathering = traffic.Gathering,
@@ -245,7 +245,7 @@ namespace Branerex.Model {
 
             var data = await _client.RequestPassiveCreditsAsync(id, cancellationToken).ConfigureAwait(false);
 
-            OnCreditsChanged(new Events.CreditsChangedEventArgs {
+            OnCreditsChanged(new CreditsChangedEventArgs {
                 Total = data.Total,
                 Today = data.Today,
                 TodayGathering = traffic.Gathering,
@@ -279,10 +279,10 @@ namespace Branerex.Model {
             // Read from the server until it succeeds once, and logout re-arms it. Otherwise
             // SaveStreamingStatusAsync keeps it current.
             if(_updateStreamingStatus != 0) {
-                var state = await _client.RequestStreamingStatusAsync(id, cancellationToken).ConfigureAwait(false);
+                var status = await _client.RequestStreamingStatusAsync(id, cancellationToken).ConfigureAwait(false);
 
                 _ = Interlocked.Exchange(ref _updateStreamingStatus, 0);
-                OnStreamingStatusChanged(new StreamingStatusChangedEventArgs { Enabled = state.Enabled });
+                OnStreamingStatusChanged(new StreamingStatusChangedEventArgs { Enabled = status.Enabled });
             }
         }
 

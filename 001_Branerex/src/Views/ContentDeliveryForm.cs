@@ -130,7 +130,7 @@ namespace Branerex.Views
             this.Btn_No.FlatAppearance.MouseDownBackColor = Color.FromArgb(226, 244, 254);
             this.Btn_No.FlatAppearance.MouseOverBackColor = Color.FromArgb(226, 244, 254);
             this.Btn_No.FlatStyle = FlatStyle.Flat;
-            this.Btn_No.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Btn_No.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Btn_No.ForeColor = Color.FromArgb(11, 152, 222);
             this.Btn_No.Location = new Point(32, 430);
             this.Btn_No.Name = "Btn_No";
@@ -152,7 +152,7 @@ namespace Branerex.Views
             // 
             // Txt_Title
             // 
-            this.Txt_Title.Font = new Font("Segoe UI Semibold", 18F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.Txt_Title.Font = new Font("Segoe UI Semibold", 18F, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.Txt_Title.ForeColor = Color.FromArgb(14, 65, 88);
             this.Txt_Title.Location = new Point(43, 222);
             this.Txt_Title.Name = "Txt_Title";
@@ -163,7 +163,7 @@ namespace Branerex.Views
             // 
             // Txt_Bottom
             // 
-            this.Txt_Bottom.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Txt_Bottom.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Txt_Bottom.ForeColor = Color.FromArgb(118, 133, 141);
             this.Txt_Bottom.Location = new Point(32, 365);
             this.Txt_Bottom.Name = "Txt_Bottom";
@@ -178,7 +178,7 @@ namespace Branerex.Views
             this.Btn_Yes.DialogResult = DialogResult.Yes;
             this.Btn_Yes.FlatAppearance.BorderSize = 0;
             this.Btn_Yes.FlatStyle = FlatStyle.Flat;
-            this.Btn_Yes.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Btn_Yes.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Btn_Yes.ForeColor = Color.White;
             this.Btn_Yes.Location = new Point(210, 430);
             this.Btn_Yes.Name = "Btn_Yes";
@@ -191,7 +191,7 @@ namespace Branerex.Views
             // Link_Faq
             // 
             this.Link_Faq.ActiveLinkColor = Color.FromArgb(7, 100, 146);
-            this.Link_Faq.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Link_Faq.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Link_Faq.ForeColor = Color.FromArgb(118, 133, 141);
             this.Link_Faq.LinkArea = new LinkArea(16, 16);
             this.Link_Faq.LinkColor = Color.FromArgb(0, 147, 255);
@@ -208,7 +208,7 @@ namespace Branerex.Views
             // Link_Tou
             // 
             this.Link_Tou.ActiveLinkColor = Color.FromArgb(7, 100, 146);
-            this.Link_Tou.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Link_Tou.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Link_Tou.ForeColor = Color.FromArgb(118, 133, 141);
             this.Link_Tou.LinkArea = new LinkArea(19, 12);
             this.Link_Tou.LinkColor = Color.FromArgb(0, 147, 255);
@@ -224,7 +224,7 @@ namespace Branerex.Views
             // 
             // Txt_Description
             // 
-            this.Txt_Description.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.Txt_Description.Font = new Font("Segoe UI", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.Txt_Description.ForeColor = Color.FromArgb(118, 133, 141);
             this.Txt_Description.Location = new Point(33, 297);
             this.Txt_Description.Name = "Txt_Description";

@@ -53,9 +53,9 @@ namespace Branerex.Views
         private ToolStripMenuItem SysTray_Network_IP;
         private Panel Panel_IP_Unusable;
         private PictureBox Img_Unusable;
-        private Label Txt_Overused_Description;
-        private Label Txt_IP_Overused;
-        private Button Btn_Unusable_Click;
+        private Label Txt_Unusable_Description;
+        private Label Txt_Unusable;
+        private Button Btn_Unusable_Close;
         private ToolStripMenuItem SysTray_Network_Ban;
         private ToolStripMenuItem SysTray_Paused;
         private LinkLabel Txt_IP_Info;
@@ -136,9 +136,9 @@ namespace Branerex.Views
             Btn_IP_Close = new Button();
             Panel_IP_Unusable = new Panel();
             Img_Unusable = new PictureBox();
-            Txt_Overused_Description = new Label();
-            Txt_IP_Overused = new Label();
-            Btn_Unusable_Click = new Button();
+            Txt_Unusable_Description = new Label();
+            Txt_Unusable = new Label();
+            Btn_Unusable_Close = new Button();
             SysTray_Menu.SuspendLayout();
             ((ISupportInitialize)Img_Bee_Main).BeginInit();
             Panel_Signup.SuspendLayout();
@@ -663,9 +663,9 @@ namespace Branerex.Views
             // Panel_IP_Unusable
             Panel_IP_Unusable.BackColor = Color.FromArgb(251, 214, 59);
             Panel_IP_Unusable.Controls.Add(Img_Unusable);
-            Panel_IP_Unusable.Controls.Add(Txt_Overused_Description);
-            Panel_IP_Unusable.Controls.Add(Txt_IP_Overused);
-            Panel_IP_Unusable.Controls.Add(Btn_Unusable_Click);
+            Panel_IP_Unusable.Controls.Add(Txt_Unusable_Description);
+            Panel_IP_Unusable.Controls.Add(Txt_Unusable);
+            Panel_IP_Unusable.Controls.Add(Btn_Unusable_Close);
             Panel_IP_Unusable.Location = new Point(0, 0);
             Panel_IP_Unusable.Name = "Panel_IP_Unusable";
             Panel_IP_Unusable.Size = new Size(404, 594);
@@ -680,39 +680,39 @@ namespace Branerex.Views
             Img_Unusable.TabIndex = 7;
             Img_Unusable.TabStop = false;
 
-            // Txt_Overused_Description
-            Txt_Overused_Description.Font = new Font("Segoe UI", 11.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Txt_Overused_Description.ForeColor = Color.FromArgb(31, 85, 90);
-            Txt_Overused_Description.Location = new Point(12, 373);
-            Txt_Overused_Description.Name = "Txt_Overused_Description";
-            Txt_Overused_Description.Size = new Size(380, 121);
-            Txt_Overused_Description.TabIndex = 6;
-            Txt_Overused_Description.Text = "We've detected you're using an unsupported network connetion.\r\nPlease reconnect your device to a Residential or Mobile network.";
-            Txt_Overused_Description.TextAlign = ContentAlignment.TopCenter;
+            // Txt_Unusable_Description
+            Txt_Unusable_Description.Font = new Font("Segoe UI", 11.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Txt_Unusable_Description.ForeColor = Color.FromArgb(31, 85, 90);
+            Txt_Unusable_Description.Location = new Point(12, 373);
+            Txt_Unusable_Description.Name = "Txt_Unusable_Description";
+            Txt_Unusable_Description.Size = new Size(380, 121);
+            Txt_Unusable_Description.TabIndex = 6;
+            Txt_Unusable_Description.Text = "We've detected you're using an unsupported network connetion.\r\nPlease reconnect your device to a Residential or Mobile network.";
+            Txt_Unusable_Description.TextAlign = ContentAlignment.TopCenter;
 
-            // Txt_IP_Overused
-            Txt_IP_Overused.Font = new Font("Segoe UI", 24F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            Txt_IP_Overused.ForeColor = Color.FromArgb(31, 85, 90);
-            Txt_IP_Overused.Location = new Point(12, 314);
-            Txt_IP_Overused.Name = "Txt_IP_Overused";
-            Txt_IP_Overused.Size = new Size(380, 59);
-            Txt_IP_Overused.TabIndex = 5;
-            Txt_IP_Overused.Text = "Unusable network";
-            Txt_IP_Overused.TextAlign = ContentAlignment.TopCenter;
+            // Txt_Unusable
+            Txt_Unusable.Font = new Font("Segoe UI", 24F, FontStyle.Bold, GraphicsUnit.Point, 0);
+            Txt_Unusable.ForeColor = Color.FromArgb(31, 85, 90);
+            Txt_Unusable.Location = new Point(12, 314);
+            Txt_Unusable.Name = "Txt_Unusable";
+            Txt_Unusable.Size = new Size(380, 59);
+            Txt_Unusable.TabIndex = 5;
+            Txt_Unusable.Text = "Unusable network";
+            Txt_Unusable.TextAlign = ContentAlignment.TopCenter;
 
-            // Btn_Unusable_Click
-            Btn_Unusable_Click.BackColor = Color.FromArgb(0, 147, 255);
-            Btn_Unusable_Click.FlatAppearance.BorderSize = 0;
-            Btn_Unusable_Click.FlatStyle = FlatStyle.Flat;
-            Btn_Unusable_Click.Font = new Font("Segoe UI", 15.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
-            Btn_Unusable_Click.ForeColor = Color.White;
-            Btn_Unusable_Click.Location = new Point(30, 516);
-            Btn_Unusable_Click.Name = "Btn_Unusable_Click";
-            Btn_Unusable_Click.Size = new Size(348, 50);
-            Btn_Unusable_Click.TabIndex = 4;
-            Btn_Unusable_Click.Text = "Close";
-            Btn_Unusable_Click.UseVisualStyleBackColor = false;
-            Btn_Unusable_Click.Click += new System.EventHandler(Btn_Unusable_Click_Click);
+            // Btn_Unusable_Close
+            Btn_Unusable_Close.BackColor = Color.FromArgb(0, 147, 255);
+            Btn_Unusable_Close.FlatAppearance.BorderSize = 0;
+            Btn_Unusable_Close.FlatStyle = FlatStyle.Flat;
+            Btn_Unusable_Close.Font = new Font("Segoe UI", 15.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Btn_Unusable_Close.ForeColor = Color.White;
+            Btn_Unusable_Close.Location = new Point(30, 516);
+            Btn_Unusable_Close.Name = "Btn_Unusable_Close";
+            Btn_Unusable_Close.Size = new Size(348, 50);
+            Btn_Unusable_Close.TabIndex = 4;
+            Btn_Unusable_Close.Text = "Close";
+            Btn_Unusable_Close.UseVisualStyleBackColor = false;
+            Btn_Unusable_Close.Click += new System.EventHandler(Btn_Unusable_Close_Click);
 
             // MainForm
             AutoScaleDimensions = new SizeF(6F, 13F);

@@ -21,7 +21,7 @@ namespace Branerex.Views
         /// Grey marks placeholder text. The Clear* methods switch the colour back to black for real
         /// input.
         /// </summary>
-        private static readonly Color PwdGrey = Color.FromArgb(175, 184, 184);
+        private static readonly Color PlaceholderGrey = Color.FromArgb(175, 184, 184);
         private static readonly Color ErrRed = Color.FromArgb(245, 48, 74);
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Branerex.Views
         private const string ForgotPasswordUrl = "https://dashboard.branerex.example/forgot-password";
 
         private bool _loginView;
-        private bool _showPwd;
+        private bool _passwordMasked;
 
         private FormState _formState;
 
@@ -205,7 +205,7 @@ namespace Branerex.Views
         /// Timer tick handler and manual refresh entry point. Each call cancels the previous run's
         /// token, so a newer refresh supersedes an older one instead of both updating the view.
         /// </summary>
-        private async void RefreshSettings(object sender, EventArgs e)
+        private async void RefreshData(object sender, EventArgs e)
         {
             // Cancelling here makes the older run stop early. The new run still waits for it to
             // finish before it starts its own ping.
@@ -213,7 +213,7 @@ namespace Branerex.Views
             using (var cts = new CancellationTokenSource())
             {
                 _refreshCTS = cts;
-                _refreshTask = RefreshSettingsAsync(cts.Token);
+                _refreshTask = RefreshDataAsync(cts.Token);
                 await _refreshTask;
                 // The field is cleared only if no later call has replaced it. Otherwise a newer
                 // run would lose its cancellation source when this older one finishes.
@@ -229,7 +229,7 @@ namespace Branerex.Views
         /// _refreshTask still refers to the previous run here, and awaiting it chains the runs one
         /// after another.
         /// </summary>
-        private async Task RefreshSettingsAsync(CancellationToken cancellationToken)
+        private async Task RefreshDataAsync(CancellationToken cancellationToken)
         {
             if (_refreshTask != null)
             {
@@ -305,7 +305,7 @@ namespace Branerex.Views
             Input_Password.Text = string.Empty;
             Input_Password.ForeColor = Color.Black;
             Input_Password.PasswordChar = HideChar;
-            _showPwd = true;
+            _passwordMasked = true;
         }
 
         private void ClearGiftcodeInput()
@@ -317,25 +317,25 @@ namespace Branerex.Views
         private void FillEmailInput()
         {
             Input_Email.Text = "Email";
-            Input_Email.ForeColor = PwdGrey;
+            Input_Email.ForeColor = PlaceholderGrey;
         }
 
         private void FillPasswordInput()
         {
             Input_Password.Text = "Password";
             Input_Password.PasswordChar = ShowChar;
-            Input_Password.ForeColor = PwdGrey;
+            Input_Password.ForeColor = PlaceholderGrey;
         }
 
         private void FillGiftcodeInput()
         {
             Input_Giftcode.Text = "Giftcode";
-            Input_Giftcode.ForeColor = PwdGrey;
+            Input_Giftcode.ForeColor = PlaceholderGrey;
         }
 
         private void InitializeTimers()
         {
-            _refreshTimer.Tick += new EventHandler(RefreshSettings);
+            _refreshTimer.Tick += new EventHandler(RefreshData);
             _refreshTimer.Start();
         }
 
@@ -377,14 +377,14 @@ namespace Branerex.Views
         public void LoggedInEventHandler(object sender, EventArgs e)
         {
             HideForm();
-            RefreshSettings(this, EventArgs.Empty);
+            RefreshData(this, EventArgs.Empty);
         }
 
         public void LoggedOutEventHandler(object sender, EventArgs e)
         {
             LoadLogin();
             ShowForm();
-            RefreshSettings(this, EventArgs.Empty);
+            RefreshData(this, EventArgs.Empty);
         }
 
         public void PingReceivedEventHandler(object sender, EventArgs e)
@@ -676,7 +676,7 @@ namespace Branerex.Views
 
         private void Btn_Retry_Click(object sender, EventArgs e)
         {
-            RefreshSettings(this, EventArgs.Empty);
+            RefreshData(this, EventArgs.Empty);
         }
 
         private void Btn_IP_Close_Click(object sender, EventArgs e)
@@ -684,7 +684,7 @@ namespace Branerex.Views
             HideForm();
         }
 
-        private void Btn_Unusable_Click_Click(object sender, EventArgs e)
+        private void Btn_Unusable_Close_Click(object sender, EventArgs e)
         {
             HideForm();
         }
@@ -790,7 +790,7 @@ namespace Branerex.Views
         }
 
         /// <summary>
-        /// Like RefreshSettingsAsync, _couponTask here still holds the previous check, because the
+        /// Like RefreshDataAsync, _couponTask here still holds the previous check, because the
         /// field is assigned only after this method first yields. Checks therefore finish in order.
         /// </summary>
         private async Task CheckCouponAsync(string code, CancellationToken cancellationToken)
@@ -889,7 +889,7 @@ namespace Branerex.Views
         {
             if (Input_Password.Text != "Password")
             {
-                if (_showPwd)
+                if (_passwordMasked)
                 {
                     Input_Password.PasswordChar = ShowChar;
                     Img_Eye.Image = Resources.Eye_Show;
@@ -899,7 +899,7 @@ namespace Branerex.Views
                     Input_Password.PasswordChar = HideChar;
                     Img_Eye.Image = Resources.Eye_Hide;
                 }
-                _showPwd = !_showPwd;
+                _passwordMasked = !_passwordMasked;
             }
         }
 

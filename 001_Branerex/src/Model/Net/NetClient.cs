@@ -260,15 +260,13 @@ namespace Branerex.Model.Net
     {
       // The content type is set explicitly to plain application/json, replacing the
       // charset-bearing default that StringContent applies.
-      var result = new StringContent(_serializer.Serialize(data))
+      return new StringContent(_serializer.Serialize(data))
       {
         Headers =
         {
           ContentType = new MediaTypeHeaderValue("application/json")
         }
       };
-
-      return result;
     }
 
     private async Task<T> Decode<T>(HttpContent content)

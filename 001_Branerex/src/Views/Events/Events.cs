@@ -1,15 +1,15 @@
 using System;
 
 namespace Branerex.Views.Events {
-    /// <summary>
-    /// Credit amounts stay decimal, matching the view model's TodayCredits and TotalCredits.
-    /// </summary>
     internal class CouponVerifiedEventArgs : EventArgs {
         public string Code { get; set; }
         public bool Expired { get; set; }
         public string Type { get; set; }
     }
 
+    /// <summary>
+    /// Credit amounts stay decimal, matching the view model's TodayCredits and TotalCredits.
+    /// </summary>
     internal class NotifyingCreditsEventArgs : EventArgs {
         public decimal Today { get; set; }
         public decimal Total { get; set; }

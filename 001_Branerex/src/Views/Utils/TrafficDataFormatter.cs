@@ -35,9 +35,9 @@ namespace Branerex.Views.Utils {
             }
         }
 
-        private static int GetPower(long value, int basePower) {
+        private static int GetPower(long value, int logBase) {
             // Zero is special-cased because Math.Log(0) is negative infinity.
-            return (value == 0) ? 0 : (int)Math.Floor(Math.Log(value, basePower)); 
+            return (value == 0) ? 0 : (int)Math.Floor(Math.Log(value, logBase)); 
         }
 
         private static string FormatWithMaxHours(long value) {
