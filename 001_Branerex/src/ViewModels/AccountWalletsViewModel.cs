@@ -77,7 +77,7 @@ namespace Branerex.ViewModels
         /// <summary>
         /// Built on every read, so the link carries the token that is current at that moment.
         /// </summary>
-        public string DashboardUrl => _uriEnricher.EnrichUriWithToken(_externalLinkManager.GetLink("dashboard"));
+        public string DashboardUrl => _uriEnricher.EnrichUriWithToken(_externalLinkManager.GetLink(ExternalLinkSlug.Dashboard));
 
         public WalletStatus Wallet
         {

@@ -11,6 +11,7 @@ using Branerex.Core.Messages;
 using Branerex.Enums;
 using Branerex.Events;
 using Branerex.Events.UI;
+using Branerex.Utilities;
 using Branerex.Validators;
 
 namespace Branerex.ViewModels
@@ -214,7 +215,7 @@ namespace Branerex.ViewModels
 			catch (RateLimitException)
 			{
 				// Error holds a key or the API title, not a finished message.
-				Error = "too_many_attempts";
+				Error = ErrorSlug.TooManyAttempts;
 				await _analytics.ReportEvent(ErrorType.RateLimit.ToString(), new
 				{
 					Action = ReportAction.ChangePassword
@@ -222,7 +223,7 @@ namespace Branerex.ViewModels
 			}
 			catch (System.Exception e)
 			{
-				Error = "whoops";
+				Error = ErrorSlug.Default;
 				await _analytics.ReportException(e, new
 				{
 					Action = ReportAction.ChangePassword

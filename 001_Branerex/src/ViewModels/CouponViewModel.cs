@@ -10,6 +10,7 @@ using Branerex.Core.Exceptions;
 using Branerex.Core.FeatureFlags;
 using Branerex.Core.Messages;
 using Branerex.Enums;
+using Branerex.Utilities;
 using Branerex.Utilities.Coupons;
 
 namespace Branerex.ViewModels
@@ -132,7 +133,7 @@ namespace Branerex.ViewModels
                 // An expired coupon gets the "coupon_expired" key. Otherwise the coupon type
                 // becomes the description key.
                 if (result.Expired)
-                    StateError("coupon_expired");
+                    StateError(ErrorSlug.CouponExpired);
                 else
                     StateSuccess(result.Type);
             }
@@ -146,7 +147,7 @@ namespace Branerex.ViewModels
             catch (RateLimitException)
             {
                 // A rate limit is reported as an event, not as an exception, and is not logged.
-                StateError("too_many_attempts");
+                StateError(ErrorSlug.TooManyAttempts);
                 await _analytics.ReportEvent(ErrorType.RateLimit.ToString(), new { reportType = ReportAction.Coupon })
                                 .ConfigureAwait(false);
             }

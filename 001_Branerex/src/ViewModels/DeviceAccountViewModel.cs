@@ -51,7 +51,7 @@ namespace Branerex.ViewModels
         /// <summary>
         /// Built on every read, so the link carries the token that is current at that moment.
         /// </summary>
-        public string DashboardUrl => _uriEnricher.EnrichUriWithToken(_externalLinkManager.GetLink("dashboard"));
+        public string DashboardUrl => _uriEnricher.EnrichUriWithToken(_externalLinkManager.GetLink(ExternalLinkSlug.Dashboard));
 
         /// <summary>
         /// Publishes on both sign-in and sign-out, so the account view follows either state.

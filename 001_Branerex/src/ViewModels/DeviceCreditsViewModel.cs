@@ -49,7 +49,7 @@ public class DeviceCreditsViewModel : PropertyChangedBase, IDisposable, ISubscri
     private long _totalDuration;
     private ThemeType _theme;
 
-    public string HelpUrl => _externalLinkManager.GetLink("general_help");
+    public string HelpUrl => _externalLinkManager.GetLink(ExternalLinkSlug.GeneralHelp);
 
     public DeviceCreditsViewModel(IEventAggregator aggregator, IExternalLinkManager externalLinkManager, IPublisher<CreditsMessage> credits, IPublisher<HistoryMessage> history)
     {
@@ -340,22 +340,22 @@ public class DeviceCreditsViewModel : PropertyChangedBase, IDisposable, ISubscri
 
     private void ClearHistory()
     {
-        var now = new List<HistoryData>(_monthLength);
+        var history = new List<HistoryData>(_monthLength);
 
         // Entries are added oldest first, from Today-29 up to Today. The sums read from the tail,
         // so the last entry must be today.
-        for (var i = now.Capacity - 1; i >= 0; i--)
+        for (var i = history.Capacity - 1; i >= 0; i--)
         {
             // Inject empty (0-credit) days for a whole month, ending today.
 
-            now.Add(new HistoryData
+            history.Add(new HistoryData
             {
                 Credits = decimal.Zero,
                 Date = DateTime.Today.AddDays(-i)
             });
         }
 
-        UpdateHistory(now);
+        UpdateHistory(history);
     }
 
     private void UpdateHistory(IList<HistoryData> history)
@@ -380,54 +380,54 @@ public class DeviceCreditsViewModel : PropertyChangedBase, IDisposable, ISubscri
 
     private void UpdateHistoryCredits(IList<HistoryData> history)
     {
-        var now = new List<(DateTime, decimal)>();
+        var data = new List<(DateTime, decimal)>();
 
         foreach (var item in history)
         {
-            now.Add((item.Date, item.Credits));
+            data.Add((item.Date, item.Credits));
         }
 
         // A fresh list is assigned each time, so a list handed out earlier by Data is never
         // changed afterwards.
-        Data = now;
+        Data = data;
     }
 
     private static decimal SumHistoryCredits(IList<HistoryData> history, int count)
     {
-        var now = decimal.Zero;
+        var sum = decimal.Zero;
 
         // Math.Max clamps the start to 0 when the history is shorter than the window. Empty
         // history gives zero.
         for (var i = Math.Max(0, history.Count - count); i < history.Count; i++)
         {
-            now += history[i].Credits;
+            sum += history[i].Credits;
         }
 
-        return now;
+        return sum;
     }
 
     private static long SumHistoryTraffic(IList<HistoryData> history, int count)
     {
-        long now = 0;
+        long sum = 0;
 
         for (var i = Math.Max(0, history.Count - count); i < history.Count; i++)
         {
             // Traffic is the sum of Gathering. Duration below is the sum of Streaming.
-            now += history[i].Gathering;
+            sum += history[i].Gathering;
         }
 
-        return now;
+        return sum;
     }
 
     private static long SumHistoryDuration(IList<HistoryData> history, int count)
     {
-        long now = 0;
+        long sum = 0;
 
         for (var i = Math.Max(0, history.Count - count); i < history.Count; i++)
         {
-            now += history[i].Streaming;
+            sum += history[i].Streaming;
         }
 
-        return now;
+        return sum;
     }
 }

@@ -5,6 +5,7 @@ using Branerex.Core;
 using Branerex.Core.Exceptions;
 using Branerex.Enums;
 using Branerex.Events.UI;
+using Branerex.Utilities;
 using Branerex.Validators;
 using System;
 using System.Linq.Expressions;
@@ -112,7 +113,7 @@ namespace Branerex.ViewModels
             {
                 // Catches are tried in order, and a subtype must stay above its base type or the
                 // compiler rejects it.
-                Error = "too_many_devices";
+                Error = ErrorSlug.TooManyDevices;
             }
             catch (ApiException e)
             {
@@ -121,7 +122,7 @@ namespace Branerex.ViewModels
             }
             catch (RateLimitException)
             {
-                Error = "too_many_attempts";
+                Error = ErrorSlug.TooManyAttempts;
                 // Rate limits go to analytics as an event; device, API and timeout errors are not
                 // reported.
                 await _analytics.ReportEvent(ErrorType.RateLimit.ToString(), new { Action = ReportAction.ResetPassword }).ConfigureAwait(false);
@@ -130,11 +131,11 @@ namespace Branerex.ViewModels
             {
                 // This also catches TaskCanceledException, so a cancelled token reads as a
                 // timeout.
-                Error = "reset_timeout";
+                Error = ErrorSlug.ResetTimeout;
             }
             catch (Exception ex)
             {
-                Error = "whoops";
+                Error = ErrorSlug.Default;
                 await _analytics.ReportException(ex, new { Action = ReportAction.ResetPassword }).ConfigureAwait(false);
                 _logger.Error(ex);
             }

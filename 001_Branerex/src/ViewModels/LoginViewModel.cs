@@ -9,6 +9,7 @@ using Branerex.Core.FeatureFlags;
 using Branerex.Core.Messages;
 using Branerex.Enums;
 using Branerex.Events.UI;
+using Branerex.Utilities;
 using Branerex.Validators;
 using System;
 using System.Threading;
@@ -306,14 +307,14 @@ public class LoginViewModel : PropertyChangedBase, IDisposable, ISubscriber<Feat
         }
         catch (RateLimitException)
         {
-            Error = "too_many_attempts";
+            Error = ErrorSlug.TooManyAttempts;
 
             // A rate limit is reported as an analytics event, not as an exception.
             await _analytics.ReportEvent(ErrorType.RateLimit.ToString(), new { Action = ReportAction.Login }).ConfigureAwait(false);
         }
         catch (Exception ex)
         {
-            Error = "whoops";
+            Error = ErrorSlug.Default;
 
             await ReportWhoops(ReportAction.Login, ex).ConfigureAwait(false);
         }

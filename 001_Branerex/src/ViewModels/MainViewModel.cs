@@ -229,7 +229,7 @@ namespace Branerex.ViewModels
 
         public void Receive(HistoryMessage message)
         {
-            decimal amount = new();
+            decimal amount = 0;
             // Null or empty history shows 0. Otherwise the last entry's Credits is used, not a
             // sum: entries of 5 then 12 show 12.
             if (message.Device is {Count: > 0 })

@@ -14,6 +14,7 @@ namespace Branerex.ViewModels
     using Branerex.Core.Messages;
     using Branerex.Enums;
     using Branerex.Events.UI;
+    using Branerex.Utilities;
     using Branerex.Validators;
 
     /// <summary>
@@ -250,7 +251,7 @@ namespace Branerex.ViewModels
             {
                 // The compiler rejects a catch placed after one for its base type, so reaching
                 // this catch means RateLimitException does not derive from ApiException.
-                this.Error = "too_many_attempts";
+                this.Error = ErrorSlug.TooManyAttempts;
 
                 // Rate limiting is reported as an analytics event, not as an exception, and it is
                 // not logged.
@@ -262,7 +263,7 @@ namespace Branerex.ViewModels
             catch (Exception e)
             {
                 // Any other failure shows a generic error and is both reported and logged.
-                this.Error = "whoops";
+                this.Error = ErrorSlug.Default;
 
                 await this.ReportWhoops(ReportAction.Signup, e).ConfigureAwait(false);
             }

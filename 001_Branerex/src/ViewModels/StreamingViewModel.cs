@@ -18,7 +18,7 @@ namespace Branerex.ViewModels
     /// </summary>
     public class StreamingViewModel : PropertyChangedBase, IDisposable, ISubscriber<StreamingMessage>, ISubscriber<WorkerMessage>
     {
-        public string ContentDeliveryUrl => this._externalLinkManager.GetLink("content_delivery");
+        public string ContentDeliveryUrl => this._externalLinkManager.GetLink(ExternalLinkSlug.ContentDelivery);
 
         private readonly IService _service;
 

@@ -186,7 +186,7 @@ namespace Branerex.ViewModels
                 this.CanAccept = true;
             }
 
-            if (error is ProviderException _)
+            if (error is ProviderException)
             {
                 this.CanAccept = false;
             }

@@ -110,7 +110,7 @@ namespace Branerex.ViewModels
                 // Ratio of Item3's amount to Item2's amount, computed before conversion to double.
                 // For example, 500 / 2000 gives 0.25.
                 this.Progress = (double)(message.User.Value.Item3.Amount / message.User.Value.Item2.Amount);
-                this.Worth = (decimal)message.User.Value.Item3.Worth;
+                this.Worth = message.User.Value.Item3.Worth;
             }
         }
 

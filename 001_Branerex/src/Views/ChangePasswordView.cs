@@ -63,10 +63,7 @@ namespace Branerex.Views {
             this._viewModel.ChangePassword(this.CurrentPasswordInput.Password, this.NewPasswordInput.Password, this.Cancellation);
         }
 
-        /// <summary>
-        /// Despite its name, this handler only hides the window.
-        /// </summary>
-        private void HandleOpenClick(object sender, System.Windows.RoutedEventArgs e) {
+        private void HandleOkClick(object sender, System.Windows.RoutedEventArgs e) {
             this.Conceal();
         }
 

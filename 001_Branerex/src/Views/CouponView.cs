@@ -83,7 +83,7 @@ namespace Branerex.Views {
         /// Trimming on focus loss passes the cleaned code to the bound Text before Apply is
         /// pressed.
         /// </summary>
-        private void HandCodeFocusLost(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e) {
+        private void HandleCodeFocusLost(object sender, System.Windows.Input.KeyboardFocusChangedEventArgs e) {
             this.TrimSpaces();
         }
 

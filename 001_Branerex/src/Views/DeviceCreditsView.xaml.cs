@@ -27,7 +27,7 @@ namespace Branerex.Views {
         /// </summary>
         private void HandleIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) {
             RemoveChart();
-            if (base.IsVisible) {
+            if (IsVisible) {
                 AddChart();
             }
         }

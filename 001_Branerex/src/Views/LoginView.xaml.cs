@@ -82,9 +82,9 @@ namespace Branerex.Views {
                 var info = await GoogleService.AuthorizeAsync(Cancellation);
                 await _viewModel.LoginGoogle(info.Email, info.Id, info.Token, Cancellation);
             } catch (OperationCanceledException) {
-                _viewModel.Error = "login_timeout";
+                _viewModel.Error = ErrorSlug.LoginTimeout;
             } catch (Exception ex) {
-                _viewModel.Error = "whoops";
+                _viewModel.Error = ErrorSlug.Default;
                 // Unexpected failures show "whoops" and are reported with the Google action.
                 await _viewModel.ReportWhoops(ReportAction.LoginGoogle, ex);
             }
@@ -102,7 +102,7 @@ namespace Branerex.Views {
             } catch (OperationCanceledException) {
                 return;
             } catch (Exception ex) {
-                _viewModel.Error = "whoops";
+                _viewModel.Error = ErrorSlug.Default;
                 await _viewModel.ReportWhoops(ReportAction.LoginFacebook, ex);
             }
             finally {

@@ -62,8 +62,7 @@ namespace Branerex.Views
             base.OnInitialized(e);
 
             // Fixes infinite call to handle message 0x83.
-            System.Windows.Interop.WindowInteropHelper helper = new System.Windows.Interop.WindowInteropHelper(this);
-            helper.EnsureHandle();
+            new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
         }
 
         private void HandleTrayDoubleClick(object sender, RoutedEventArgs e)

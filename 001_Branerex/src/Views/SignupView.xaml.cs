@@ -138,12 +138,12 @@ namespace Branerex.Views
             catch (OperationCanceledException)
             {
                 // Cancellation of the Google flow is shown as a timeout.
-                _viewModel.Error = "signup_timeout";
+                _viewModel.Error = ErrorSlug.SignupTimeout;
             }
             catch (Exception exception)
             {
                 // Any other failure shows the generic error and is reported.
-                _viewModel.Error = "whoops";
+                _viewModel.Error = ErrorSlug.Default;
                 await _viewModel.ReportWhoops(ReportAction.SignupGoogle, exception);
             }
             finally
@@ -170,7 +170,7 @@ namespace Branerex.Views
             }
             catch (Exception exception)
             {
-                _viewModel.Error = "whoops";
+                _viewModel.Error = ErrorSlug.Default;
                 await _viewModel.ReportWhoops(ReportAction.SignupFacebook, exception);
             }
             finally

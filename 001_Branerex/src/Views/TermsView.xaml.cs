@@ -14,13 +14,13 @@ namespace Branerex.Views
 		/// Setting Text renders it into the browser. Null or empty leaves the current page as it
 		/// is.
 		/// </summary>
-		public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TermsView), new PropertyMetadata(null, OnDataPropertyChanged));
+		public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TermsView), new PropertyMetadata(null, OnTextPropertyChanged));
 
 		/// <summary>
 		/// False until the first Navigating event, which is the page's own NavigateToString load
 		/// and must go through.
 		/// </summary>
-		private bool _willNavigate;
+		private bool _initialNavigationDone;
 
 		private readonly TermsViewModel _viewModel;
 
@@ -37,7 +37,7 @@ namespace Branerex.Views
 			DataContext = _viewModel;
 		}
 
-		private static void OnDataPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+		private static void OnTextPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var view = (TermsView)d;
 			var text = (string)e.NewValue;
@@ -57,9 +57,9 @@ namespace Branerex.Views
 
 		private void HandleBrowserNavigation(object sender, NavigatingCancelEventArgs e)
 		{
-			if (!_willNavigate)
+			if (!_initialNavigationDone)
 			{
-				_willNavigate = true;
+				_initialNavigationDone = true;
 
 				return;
 			}
