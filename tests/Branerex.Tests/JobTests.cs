@@ -335,14 +335,16 @@ namespace Branerex.Tests
         }
 
         [Fact]
-        public void Settings_links_give_the_page_of_each_slug()
+        public async Task Settings_links_give_the_page_of_each_slug()
         {
             using (var c = new Client())
             {
-                c.Start();
+                // The first fetch can end before the link manager subscribes; the next one, as the timer
+                // runs it, reaches it.
+                await IoC.Get<IFeatureRepository>().UpdateAsync(None);
 
                 // The served address, not the built-in one.
-                Client.Until(() => c.SettingsPage.GetUrl(ExternalLinkSlug.PrivacyPolicy) == "https://www.vendor.example/legal/privacy-policy/");
+                Assert.Equal("https://www.vendor.example/legal/privacy-policy/", c.SettingsPage.GetUrl(ExternalLinkSlug.PrivacyPolicy));
                 Assert.Equal(string.Empty, c.SettingsPage.GetUrl("no_such_link"));
             }
         }
